@@ -1,0 +1,9 @@
+namespace Infragistics.Controls.Schedules
+{
+    public enum ProjectTaskConstraintWarningAction
+    {
+        DoNotModifyConstraint = 0,
+        ModifyConstraint = 1,
+        Cancel = 2,
+    }
+}

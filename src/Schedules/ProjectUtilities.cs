@@ -46,7 +46,6 @@ namespace Infragistics.Controls.Schedules
 
 
 
-    using IFragProjectUtilities = global::Infragistics.ProjectUtilities;
     using Infragistics.Controls.Grids;
     using Infragistics.Controls.Primitives;
     using Infragistics.Shared;

@@ -495,11 +495,6 @@ namespace Infragistics.Controls.Schedules
         /// Identifies the <see cref="ActiveCell"/> dependency property.
         /// </summary>
         /// <seealso cref="ActiveCell"/>
-        public static readonly DependencyProperty ActiveCellProperty 
-            = DependencyProperty.Register("ActiveCell",
-                                          typeof(GanttGridCell?),
-                                          typeof(XamGantt),
-            new UINotifyPropertyChangedPropertyMetadata((obj, e) => { XamGantt.OnActiveCellChanged(obj, e); }));
 
         private static void OnActiveCellChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -584,11 +579,6 @@ namespace Infragistics.Controls.Schedules
         /// Identifies the <see cref="ActiveColumn"/> dependency property.
         /// </summary>
         /// <seealso cref="ActiveColumn"/>
-        public static readonly DependencyProperty ActiveColumnProperty 
-            = DependencyProperty.Register("ActiveColumn",
-                                          typeof(GanttGridColumn?),
-                                          typeof(XamGantt),
-            new UINotifyPropertyChangedPropertyMetadata((obj, e) => { XamGantt.OnActiveColumnChanged(obj, e); }));
 
         private static void OnActiveColumnChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -623,11 +613,6 @@ namespace Infragistics.Controls.Schedules
         /// Identifies the <see cref="ActiveRow"/> dependency property.
         /// </summary>
         /// <seealso cref="ActiveRow"/>
-        public static readonly DependencyProperty ActiveRowProperty = 
-            DependencyProperty.Register("ActiveRow",
-                                        typeof(GanttGridRow?),
-                                        typeof(XamGantt),
-            new UINotifyPropertyChangedPropertyMetadata((obj, e) => { XamGantt.OnActiveRowChanged(obj, e); }));
 
         private static void OnActiveRowChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -682,15 +667,11 @@ namespace Infragistics.Controls.Schedules
         /// Identifies the read-only <see cref="AreSelectedTasksActive"/> dependency property.
         /// </summary>
         /// <seealso cref="AreSelectedTasksActive"/>
-        protected static readonly DependencyPropertyKey AreSelectedTasksActivePropertyKey
-            = DependencyProperty.RegisterReadOnly("AreSelectedTasksActive", typeof(bool?), typeof(XamGantt), new PropertyMetadata(null));
 
         /// <summary>
         /// Identifies the <see cref="AreSelectedTasksActive"/> dependency property.
         /// </summary>
         /// <seealso cref="AreSelectedTasksActive"/>
-        public static readonly DependencyProperty AreSelectedTasksActiveProperty
-            = AreSelectedTasksActivePropertyKey.DependencyProperty;
 
         /// <summary>
         /// Gets a Boolean indicating if all selected tasks are active.
@@ -713,15 +694,11 @@ namespace Infragistics.Controls.Schedules
         /// Identifies the read-only <see cref="AreSelectedTasksManual"/> dependency property.
         /// </summary>
         /// <seealso cref="AreSelectedTasksManual"/>
-        protected static readonly DependencyPropertyKey AreSelectedTasksManualPropertyKey
-            = DependencyProperty.RegisterReadOnly("AreSelectedTasksManual", typeof(bool?), typeof(XamGantt), new PropertyMetadata(null));
 
         /// <summary>
         /// Identifies the <see cref="AreSelectedTasksManual"/> dependency property.
         /// </summary>
         /// <seealso cref="AreSelectedTasksManual"/>
-        public static readonly DependencyProperty AreSelectedTasksManualProperty
-            = AreSelectedTasksManualPropertyKey.DependencyProperty;
 
         /// <summary>
         /// Gets a Boolean indicating if all selected tasks are set to manual scheduling.
@@ -743,7 +720,6 @@ namespace Infragistics.Controls.Schedules
         /// Identifies the <see cref="ChartWidth"/> dependency property.
         /// </summary>
         /// <seealso cref="ChartWidth"/>
-        public static readonly DependencyProperty ChartWidthProperty = DependencyProperty.Register("ChartWidth", typeof(GridLength), typeof(XamGantt), new UINotifyPropertyChangedPropertyMetadata(new GridLength(0.0, GridUnitType.Star), OnNotifyTablePresenterPropertyChanged));
 
         /// <summary>
         /// Gets/sets the width of the chart area.  
@@ -777,8 +753,6 @@ namespace Infragistics.Controls.Schedules
         /// Identifies the <see cref="ContextMenuProvider"/> dependency property
         /// </summary>
         /// <seealso cref="ContextMenuProvider"/>
-        public static readonly DependencyProperty ContextMenuProviderProperty =
-            DependencyProperty.Register("ContextMenuProvider", typeof(GanttContextMenuProvider), typeof(XamGantt), new UINotifyPropertyChangedPropertyMetadata(OnContextMenuProviderChanged));
 
         private static void OnContextMenuProviderChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -801,19 +775,11 @@ namespace Infragistics.Controls.Schedules
         /// <summary>
         /// Identifies the read-only <see cref="ContextMenuProviderResolved"/> dependency property.
         /// </summary>
-        protected static readonly DependencyPropertyKey ContextMenuProviderResolvedPropertyKey =
-		 DependencyProperty.RegisterReadOnly(
-			"ContextMenuProviderResolved",
-			typeof(GanttContextMenuProvider),
-			typeof(XamGantt),
-			new PropertyMetadata(OnContextMenuProviderResolvedChanged));
 
 		/// <summary>
 		/// Identifies the <see cref="ContextMenuProviderResolved"/> dependency property
 		/// </summary>
 		/// <seealso cref="ContextMenuProviderResolved"/>
-		public static readonly DependencyProperty ContextMenuProviderResolvedProperty =
-			ContextMenuProviderResolvedPropertyKey.DependencyProperty;
 
         private static void OnContextMenuProviderResolvedChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -840,8 +806,6 @@ namespace Infragistics.Controls.Schedules
         /// Identifies the <see cref="DefaultColumnSettings"/> dependency property
         /// </summary>
         /// <seealso cref="DefaultColumnSettings"/>
-        public static readonly DependencyProperty DefaultColumnSettingsProperty =
-            DependencyProperty.Register("DefaultColumnSettings", typeof(ProjectColumnSettings), typeof(XamGantt), new UINotifyPropertyChangedPropertyMetadata(OnDefaultColumnSettingsChanged));
 
         private static void OnDefaultColumnSettingsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -882,7 +846,6 @@ namespace Infragistics.Controls.Schedules
         /// Identifies the <see cref="ExpansionIndicatorStyle"/> dependency property
         /// </summary>
         /// <seealso cref="ExpansionIndicatorStyle"/>
-        public static readonly DependencyProperty ExpansionIndicatorStyleProperty = DependencyProperty.Register("ExpansionIndicatorStyle", typeof(Style), typeof(XamGantt), new UINotifyPropertyChangedPropertyMetadata(null, OnNotifyTablePresenterPropertyChanged));
 
         /// <summary>
         /// Gets/sets the Style that will be applied to all ExpansionIndicator instances in the grid.
@@ -901,7 +864,6 @@ namespace Infragistics.Controls.Schedules
         /// Identifies the <see cref="GridWidth"/> dependency property.
         /// </summary>
         /// <seealso cref="GridWidth"/>
-        public static readonly DependencyProperty GridWidthProperty = DependencyProperty.Register("GridWidth", typeof(GridLength), typeof(XamGantt), new UINotifyPropertyChangedPropertyMetadata(new GridLength(0.0, GridUnitType.Auto), OnNotifyTablePresenterPropertyChanged));
 
         /// <summary>
         /// Gets/sets the width of the grid area.  
@@ -925,7 +887,6 @@ namespace Infragistics.Controls.Schedules
         /// Identifies the <see cref="ManualValueTextBlockStyle"/> dependency property
         /// </summary>
         /// <seealso cref="ManualValueTextBlockStyle"/>
-        public static readonly DependencyProperty ManualValueTextBlockStyleProperty = DependencyProperty.Register("ManualValueTextBlockStyle", typeof(Style), typeof(XamGantt), new UINotifyPropertyChangedPropertyMetadata(null, OnNotifyTablePresenterPropertyChanged));
 
         /// <summary>
         /// Gets/sets the Style that will be applied to all TextBlock instances that display manual values.

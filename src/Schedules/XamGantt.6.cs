@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using Infragistics.Collections;
 using Infragistics.Controls.Grids;
-using Infragistics.Windows.Controls;
 using Infragistics.Controls.Schedules.Primitives;
 
 namespace Infragistics.Controls.Schedules

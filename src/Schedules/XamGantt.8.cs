@@ -643,13 +643,17 @@ namespace Infragistics.Controls.Schedules
 		/// </remarks>
 		protected internal virtual void OnTaskBarDragCompleted (GanttTaskBarDragCompletedEventArgs e)
 		{
-			EventHandler<GanttTaskBarDragCompletedEventArgs> d = this.acm;
+			EventHandler<GanttTaskBarDragCompletedEventArgs> d = this.TaskBarDragCompleted;
 			if (null != d)
 				d(this, e);
 		}
 		#endregion //TaskBarDragCompleted
 
 		#region TaskBarDragging
+
+		private EventHandler<GanttTaskBarDraggingEventArgs> _taskBarDragging;
+		private EventHandler<GanttTaskBarDragStartingEventArgs> _taskBarDragStarting;
+		private EventHandler<GanttTaskDependencyDragCompletedEventArgs> _taskDependencyDragCompleted;
 
 		/// <summary>
 		/// Occurs while a task bar is being dragged.
@@ -662,11 +666,11 @@ namespace Infragistics.Controls.Schedules
 		{
 			add
 			{
-				this.acn += value;
+				this._taskBarDragging += value;
 			}
 			remove
 			{
-				this.acn -= value;
+				this._taskBarDragging -= value;
 			}
 		}
 
@@ -680,7 +684,7 @@ namespace Infragistics.Controls.Schedules
 		/// </remarks>
 		protected internal virtual void OnTaskBarDragging(GanttTaskBarDraggingEventArgs e)
 		{
-			EventHandler<GanttTaskBarDraggingEventArgs> d = this.acn;
+			EventHandler<GanttTaskBarDraggingEventArgs> d = this._taskBarDragging;
 			if (null != d)
 				d(this, e);
 		}
@@ -699,18 +703,18 @@ namespace Infragistics.Controls.Schedules
 		{
 			add
 			{
-				this.aco += value;
+				this._taskBarDragStarting += value;
 			}
 			remove
 			{
-				this.aco -= value;
+				this._taskBarDragStarting -= value;
 			}
 		}
 
 
 		protected internal virtual void OnTaskBarDragStarting(GanttTaskBarDragStartingEventArgs e)
 		{
-			EventHandler<GanttTaskBarDragStartingEventArgs> d = this.aco;
+			EventHandler<GanttTaskBarDragStartingEventArgs> d = this._taskBarDragStarting;
 			if (null != d)
 				d(this, e);
 		}
@@ -723,18 +727,18 @@ namespace Infragistics.Controls.Schedules
 		{
 			add
 			{
-				this.acp += value;
+				this._taskDependencyDragCompleted += value;
 			}
 			remove
 			{
-				this.acp -= value;
+				this._taskDependencyDragCompleted -= value;
 			}
 		}
 
 
 		internal void OnTaskDependencyDragCompletedInternal(GanttTaskDependencyDragCompletedEventArgs e)
 		{
-			EventHandler<GanttTaskDependencyDragCompletedEventArgs> d = this.acp;
+			EventHandler<GanttTaskDependencyDragCompletedEventArgs> d = this._taskDependencyDragCompleted;
 			if (null != d)
 				d(this, e);
 		}

@@ -7,8 +7,6 @@ namespace Infragistics.Controls.Schedules
     /// <summary>
     /// A control that displays project task data in a tabular grid alongside a time-based chart.
     /// </summary>
-    [Infragistics.Windows.Licensing.UltraLicense("XamGantt")]
-    [LicenseProvider(typeof(Infragistics.Windows.Licensing.UltraLicenseProvider))]
     [TemplatePart(Name = "ChartSite", Type = typeof(System.Windows.Controls.Panel))]
     [TemplatePart(Name = "GridSite", Type = typeof(System.Windows.Controls.Panel))]
     [TemplatePart(Name = "GridChartSplitter", Type = typeof(Infragistics.Controls.Schedules.Primitives.ProjectGridSplitter))]

@@ -11,7 +11,6 @@ using Infragistics.AutomationPeers;
 using System.Windows.Data;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using Infragistics.Windows.Controls;
 using Infragistics.Windows.Licensing;
 namespace Infragistics.Controls.Schedules
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using Infragistics.ComponentModel;
 using Infragistics.Controls.Editors.Primitives;
 using Infragistics.Controls.Grids.Primitives;
 using Infragistics.Controls.Primitives;

@@ -303,7 +303,7 @@ namespace Infragistics.Controls.Primitives
 		/// <param name="placementRectangle">Identifies the region (relative to the <paramref name="placementTarget"/> to use for placement, if <paramref name="placement"/> is on of the target-relative values.</param>
 		/// <param name="context">Optional, additional context for the menu.</param>
 		/// <returns>True if the context menu was shown (or could have been shown if <paramref name="checkOnly"/> is true), otherwise false.</returns>
-		public bool ShowContextMenu(TResourceProviderKey menuArea, bool checkOnly, PlacementMode placement, UIElement placementTarget, Rect placementRectangle, TShowContext context)
+		public bool ShowContextMenu(TResourceProviderKey menuArea, bool checkOnly, PlacementMode placement, UIElement placementTarget, Rect placementRectangle, TShowContext context = default(TShowContext))
 		{
 			bool hasMenu;
 

@@ -6,9 +6,7 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Infragistics.PropertyPath;
 using Infragistics.Collections;
-using Infragistics.Collections.Specialized;
 
 namespace Infragistics.Controls.Schedules
 {

@@ -4,9 +4,7 @@ using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Infragistics.PropertyPath;
 using Infragistics.Collections;
-using Infragistics.Collections.Specialized;
 
 namespace Infragistics.Controls.Schedules
 {

@@ -1375,9 +1375,9 @@ namespace Infragistics.Controls.Schedules
         /// <param name="isEstimated">Optional estimated state to use when calculating the other information. Defaults to the current global setting if not set or explicitly specified.</param>
         internal ProjectDuration CreateDefaultDuration(ProjectDurationFormat? format = null, bool? isEstimated = null)
         {
-            // Default is treated as no format, so the result falls back to the settings'
+            // Null is treated as no format, so the result falls back to the settings'
             // DurationFormat.
-            if (ProjectDurationFormat.Default == format)
+            if (ProjectDurationFormat.Null == format)
             {
                 format = null;
             }
@@ -1618,7 +1618,7 @@ namespace Infragistics.Controls.Schedules
 
             // When the constraint has to change, a Default action becomes ModifyConstraint before
             // handlers see it.
-            if (constraintMustBeModified && action == ProjectTaskConstraintWarningAction.Default)
+            if (constraintMustBeModified && action == ProjectTaskConstraintWarningAction.DoNotModifyConstraint)
             {
                 action = ProjectTaskConstraintWarningAction.ModifyConstraint;
             }
@@ -1783,7 +1783,7 @@ namespace Infragistics.Controls.Schedules
         internal bool FireTaskWarningEvent(ProjectTask task, ProjectTaskWarningType type)
         {
             ProjectSettings settings = this.SettingsResolved;
-            ProjectTaskWarningAction action = ProjectTaskWarningAction.Default;
+            ProjectTaskWarningAction action = ProjectTaskWarningAction.Continue;
             bool continueOperation;
 
             // An unknown warning type returns false without raising the event.
@@ -2509,7 +2509,7 @@ namespace Infragistics.Controls.Schedules
 
                     if (dataType == typeof(ProjectDuration) || dataType == typeof(ManualProjectDuration))
                     {
-                        column.InitializeValueConverter(this._durationConverter, allowDateTime: true, allowRelative: true);
+                        column.InitializeValueConverter(this._durationConverter, true, true);
                     }
                 }
             }

@@ -79,7 +79,7 @@ namespace Infragistics.Controls.Schedules
 			{
 				return new ProjectCalendarProperty[] 
 				{ 
-					ProjectCalendarProperty.DataItemId,
+					ProjectCalendarProperty.UniqueId,
 					ProjectCalendarProperty.DisplayName,
 				};
 			}

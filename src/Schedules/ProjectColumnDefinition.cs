@@ -117,13 +117,13 @@ namespace Infragistics.Controls.Schedules
 				{
 					switch (this.Key)
 					{
-						case ProjectTaskProperties.PredecessorsIdText:
+						case ProjectTask.PredecessorsIdTextProperty:
 							return ProjectTaskDependencyStringSortComparer.Predecessors.Compare;
 
-						case ProjectTaskProperties.SuccessorsIdText:
+						case ProjectTask.SuccessorsIdTextProperty:
 							return ProjectTaskDependencyStringSortComparer.Successors.Compare;
 
-						case ProjectTaskProperties.ResourcesText:
+						case ProjectTask.ResourcesTextProperty:
 							return ProjectTaskResourceStringSortComparer.Instance.Compare;
 					}
 				}

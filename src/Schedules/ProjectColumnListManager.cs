@@ -88,7 +88,7 @@ namespace Infragistics.Controls.Schedules
 			{
 				return new ProjectColumnProperty[] 
 				{ 
-					ProjectColumnProperty.DataItemId,
+					ProjectColumnProperty.Id,
 					ProjectColumnProperty.Key,
 				};
 			}

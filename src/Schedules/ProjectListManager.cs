@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Infragistics.Collections;
-using Infragistics.Controls.Interactions;
 using System.Windows;
 using System.Windows.Threading;
-using Infragistics.Primitives;
-using Infragistics.Platform;
 
 namespace Infragistics.Controls.Schedules
 {

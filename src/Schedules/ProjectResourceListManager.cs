@@ -79,7 +79,7 @@ namespace Infragistics.Controls.Schedules
 			{
 				return new ProjectResourceProperty[] 
 				{ 
-					ProjectResourceProperty.DataItemId,
+					ProjectResourceProperty.UniqueId,
 					ProjectResourceProperty.DisplayName,
 				};
 			}

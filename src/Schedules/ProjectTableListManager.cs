@@ -88,7 +88,7 @@ namespace Infragistics.Controls.Schedules
 			{
 				return new ProjectTableProperty[] 
 				{ 
-					ProjectTableProperty.DataItemId,
+					ProjectTableProperty.Key,
 					ProjectTableProperty.ColumnIds,
 				};
 			}

@@ -10,8 +10,6 @@ using System.Text;
 using Infragistics;
 using Infragistics.Collections;
 using Infragistics.Controls.Schedules.Primitives;
-using Infragistics.Reflection;
-using Infragistics.Collections.Services;
 
 namespace Infragistics.Controls.Schedules
 {
@@ -2339,9 +2337,9 @@ namespace Infragistics.Controls.Schedules
 			{
 				ManualDateTime manualStart = newParent.ManualStart;
 
-				if (manualStart.Type == ManualValueType.Auto
-					&& newParent.ManualFinish.Type == ManualValueType.Auto
-					&& newParent.ManualDuration.Type == ManualValueType.Auto
+				if (manualStart.Type == ManualValueType.Null
+					&& newParent.ManualFinish.Type == ManualValueType.Null
+					&& newParent.ManualDuration.Type == ManualValueType.Null
 					)
 				{
 					newParent.IsManual = false;

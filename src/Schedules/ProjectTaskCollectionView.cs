@@ -1164,8 +1164,8 @@ namespace Infragistics.Controls.Schedules
 				ProjectViewSettings viewSettings = _view.Settings;
 				ProjectViewSettings defaultViewSettings = _defaultViewSettings;
 
-				this.SortMaintainsHierarchy = ProjectViewSettings.ResolveProperty(viewSettings, defaultViewSettings, ProjectViewSettings.IsOutlineStructurePreservedWhenSortingProperty, true).Value;
-				this.AreSummaryTasksVisible = ProjectViewSettings.ResolveProperty(viewSettings, defaultViewSettings, ProjectViewSettings.AreSummaryTasksVisibleProperty, true).Value;
+				this.SortMaintainsHierarchy = ProjectViewSettings.ResolveProperty(viewSettings, defaultViewSettings, ProjectViewSettings.IsOutlineStructurePreservedWhenSortingProperty, (bool?)true).Value;
+				this.AreSummaryTasksVisible = ProjectViewSettings.ResolveProperty(viewSettings, defaultViewSettings, ProjectViewSettings.AreSummaryTasksVisibleProperty, (bool?)true).Value;
 			}
 		}
 
@@ -1372,7 +1372,7 @@ namespace Infragistics.Controls.Schedules
 
 		#region IsEmpty
 
-		bool ICollectionView.IsEmpty
+		public bool IsEmpty
 		{
 			// this doesn't account for filtering so it just checks if we have any items
 			get { return this.FlatTasks.Count == 0; }
@@ -1382,7 +1382,7 @@ namespace Infragistics.Controls.Schedules
 
 		#region MoveCurrentTo
 
-		bool ICollectionView.MoveCurrentTo(object item)
+		public bool MoveCurrentTo(object item)
 		{
 			int index = this.IndexOf(AsTask(item));
 			return this.MoveCurrentToPosition(index);

@@ -8,7 +8,7 @@ namespace Infragistics.Controls.Schedules
 	/// <summary>
 	/// An object representing task specific settings for client-side project.
 	/// </summary>
-	[ContentProperty("Timescale"), TypeConverter(typeof(SerializationTypeConverter)), DependencyPropertyTargetType(typeof(ProjectModel), "TaskSettings")]
+	[ContentProperty("Timescale"), TypeConverter(typeof(SerializationTypeConverter)), DependencyPropertyTargetType(typeof(Project), "TaskSettings")]
 	public class ProjectTaskSettings : ProjectSettingsBase
 	{
 		#region Static Counterparts to Instance Members

@@ -1,6 +1,5 @@
 namespace Infragistics.Controls.Schedules
 {
-    using Infragistics.DependencyObjects;
 
     using Infragistics.Controls.Schedules.Primitives;
 
@@ -48,7 +47,6 @@ namespace Infragistics.Controls.Schedules
 
     using Infragistics.Controls.Grids;
     using Infragistics.Controls.Primitives;
-    using Infragistics.Shared;
     using System.Windows.Input;
 
 
@@ -623,7 +621,7 @@ namespace Infragistics.Controls.Schedules
             return TimeSpan.FromTicks((long)MidpointRoundingAwayFromZero((decimal)totalTime.Ticks * percent / 100.0m));
         }
 
-        internal static ProjectTaskStates GetPlaceholderState(IProjectTask task)
+        internal static ProjectTaskStates GetPlaceholderState(this IProjectTask task)
         {
             var result = ProjectTaskStates.None;
             if (task.IsPlaceholder)

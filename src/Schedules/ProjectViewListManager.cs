@@ -496,6 +496,8 @@ namespace Infragistics.Controls.Schedules
 
 	class DictionaryPropertyStoreWithDefaultValue<TItem, TValue> : DictionaryPropertyStore<TItem, TValue>
 	{
+		public DictionaryPropertyStoreWithDefaultValue(TValue defaultValue) : base(CreateDefaultValueFactory(defaultValue), defaultValue) { }
+
 		private static StoragePropsInfo.DefaultValueFactory<TItem, TValue> CreateDefaultValueFactory(
 			TValue defaultValue)
 		{

@@ -14,7 +14,7 @@ namespace Infragistics.Controls.Schedules
 	/// <seealso cref="ProjectModel"/>
 	/// <seealso cref="ProjectModel.ViewSettings"/>
 	/// <seealso cref="ProjectModel.TaskSettings"/>
-	[ContentProperty("Timescale"), TypeConverter(typeof(SerializationTypeConverter)), DependencyPropertyTargetType(typeof(ProjectModel), "ViewSettings")]
+	[ContentProperty("Timescale"), TypeConverter(typeof(SerializationTypeConverter)), DependencyPropertyTargetType(typeof(XamGantt), "ViewSettings")]
 	public class ProjectViewSettings : ProjectSettingsBase
 	{
 		#region Static Counterparts to Instance Members

@@ -453,7 +453,7 @@ namespace Infragistics.Controls.Schedules
 				// Worked case: with ConstraintMustBeModified true and Action at UseNewConstraint,
 				// setting Continue throws ArgumentException and Action stays UseNewConstraint;
 				// with it false, Continue is accepted.
-				if (value == ProjectTaskConstraintWarningAction.Continue && this.ConstraintMustBeModified)
+				if (value == ProjectTaskConstraintWarningAction.DoNotModifyConstraint && this.ConstraintMustBeModified)
 					throw new ArgumentException(Project.GetString("LE_InvalidProjectTaskConstraintWarningAction"), "value");
 
 				this._action = value;

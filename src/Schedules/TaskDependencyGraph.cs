@@ -34,7 +34,7 @@ namespace Infragistics.Controls.Schedules
 			this._verticesByTask = new Dictionary<ProjectTask, Vertex>();
 			this._verticiesNotDependingOnOthersSet = new HashSet<Vertex>();
 
-			anyTaskInProject.IterateTasks(includeSubtasks: true, taskAction: (task) =>
+			anyTaskInProject.IterateTasks(iterateSummaryTasks: true, action: (task) =>
 			{
 				var sourceVertex = this.GetVertex(task, true);
 

@@ -132,14 +132,14 @@ namespace Infragistics.Controls.Schedules
 
 				// otherwise use the actual duration if we can
 			}
-			else if (actualDuration.Format != ProjectDurationFormat.None)
+			else if (actualDuration.Format != ProjectDurationFormat.Null)
 			{
 				format = actualDuration.Format;
 				isEstimated = actualDuration.IsEstimated;
 
 				// otherwise use the remaining duration if we can
 			}
-			else if (remainingDuration.Format != ProjectDurationFormat.None)
+			else if (remainingDuration.Format != ProjectDurationFormat.Null)
 			{
 				format = remainingDuration.Format;
 				isEstimated = remainingDuration.IsEstimated;
@@ -153,7 +153,7 @@ namespace Infragistics.Controls.Schedules
 			}
 
 			// if we still don't have a format, use the default duration format
-			if (format == ProjectDurationFormat.None)
+			if (format == ProjectDurationFormat.Null)
 			{
 				format = defaultDuration.Format;
 			}
@@ -1814,7 +1814,7 @@ namespace Infragistics.Controls.Schedules
 			if (!isWorkingDay)
 			{
 				// ask user what to do
-				ProjectTaskInNonWorkingDayWarningType warningType = isStartValue ? ProjectTaskInNonWorkingDayWarningType.Start : ProjectTaskInNonWorkingDayWarningType.Finish;
+				ProjectTaskInNonWorkingDayWarningType warningType = isStartValue ? ProjectTaskInNonWorkingDayWarningType.TaskStartMovedToNonWorkingDay : ProjectTaskInNonWorkingDayWarningType.TaskFinishMovedToNonWorkingDay;
 
                 if(!_project.FireTaskInNonWorkingDayWarningEvent(_task, warningType, ref valueLocal, _token))
                 {

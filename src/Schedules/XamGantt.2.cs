@@ -513,7 +513,7 @@ namespace Infragistics.Controls.Schedules
                 var gridActiveCell = grid.ActiveCell;
                 var currentActiveCell = gridActiveCell == null ? null : (GanttGridCell?)XamGantt.CreateGanttGridCell(gridActiveCell);
 
-                if (currentActiveCell != newValue)
+                if (!Equals(currentActiveCell, newValue))
                 {
                     if (newValue == null)
                     {

@@ -6,11 +6,9 @@ using System.Windows.Input;
 using Infragistics.Controls.Editors;
 using Infragistics.Controls.Grids;
 using Infragistics.Controls.Grids.Primitives;
-using Infragistics.Controls.Layouts;
 using Infragistics.Controls.Menus;
 using Infragistics.Controls.Primitives;
 using Infragistics.Controls.Schedules.Primitives;
-using Infragistics.Windows.Helpers;
 
 namespace Infragistics.Controls.Schedules
 {
@@ -458,7 +456,7 @@ namespace Infragistics.Controls.Schedules
 
         private GanttStates GetCurrentState(GanttStates statesToQuery, object commandParameter, out ProjectTask singleTask, out IEnumerable<IProjectTask> multipleTasks)
         {
-            var state = GanttStates.None;
+            var state = default(GanttStates);
             singleTask = null;
             multipleTasks = null;
 

@@ -343,7 +343,7 @@ namespace Infragistics.Controls.Schedules
 			// and so that we can maintain the binding for changes
 			return new AdapterNotifyCollection<GanttGridRow, Infragistics.Controls.Grids.Row>(
 				source,
-				(r) => new GanttGridRow(this.TaskFromRow(r)),
+				(r) => new GanttGridRow(TaskFromRow(r)),
 				(r) => this.RowFromTask(r.Task) as Row);
 		}
 

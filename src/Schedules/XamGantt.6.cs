@@ -299,7 +299,7 @@ namespace Infragistics.Controls.Schedules
 			CellBase cell = grid.ActiveCell;
 
 			if (null != cell)
-				this.ActiveCell = this.CreateGanttGridCell(cell);
+				this.ActiveCell = CreateGanttGridCell(cell);
 			else
 				this.ActiveCell = null;
 		}

@@ -6,7 +6,6 @@ using Infragistics.Controls.Primitives;
 using Infragistics.Controls.Schedules.Primitives;
 using Infragistics.Controls.Schedules;
 using System.Windows.Data;
-using Infragistics.Controls.Schedules.Events.Primitives;
 using Infragistics.Controls.Menus.Primitives;
 using Infragistics.Controls.Editors;
 

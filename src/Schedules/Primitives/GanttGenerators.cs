@@ -19,7 +19,6 @@ using System.Collections.Specialized;
 using Infragistics.Collections;
 using System.Collections;
 using Infragistics.Controls.Schedules.Primitives;
-using Infragistics.Collections.Primitives;
 
 
 namespace Infragistics.Controls.Schedules.Primitives

@@ -14,7 +14,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using Infragistics;
-using Infragistics.Shared;
 using Infragistics.Collections;
 using Infragistics.Controls.Grids.Primitives;
 using Infragistics.Controls.Menus;
@@ -456,7 +455,7 @@ namespace Infragistics.Controls.Schedules.Primitives
 			switch (dragInfo.DragTypeInternal)
 			{
 				case Infragistics.Controls.Schedules.GanttTaskBarDragOperation.ResizeTask:
-					DateTime? taskStart = _timescaleArea.RoundToDays(task.CalculatedStart, isRoundingUp: false);
+					DateTime? taskStart = _timescaleArea.RoundToDays(task.CalculatedStart, isFinish: false);
 
 					if (taskStart != null)
 						localDate = ScheduleUtilities.Max(localDate.Value, ScheduleUtilities.ConvertFromUtc(dragInfo.LocalTimeZoneToken, ScheduleUtilities.Min(taskStart.Value, task.CalculatedStart.Value)));
@@ -1234,7 +1233,7 @@ namespace Infragistics.Controls.Schedules.Primitives
 					var gantt = this.Owner._timescaleArea.Gantt;
 					if (gantt != null)
 					{
-						GanttCommandId command = _scrollTimescaleBack ? GanttCommandId.ScrollBackward : GanttCommandId.ScrollForward;
+						GanttCommandId command = _scrollTimescaleBack ? GanttCommandId.ScrollToPreviousTimescaleItem : GanttCommandId.ScrollToNextTimescaleItem;
 						if (!gantt.ExecuteCommand(command, null, this.Owner._timescaleArea, true))
 						{
 							return;

@@ -10,11 +10,9 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 using System.Windows.Data;
 using System.Windows.Controls;
-using Infragistics.Controls.Layouts.Primitives;
 using Infragistics.Controls.Schedules.Primitives;
 using Infragistics.Controls.Schedules;
 using Infragistics.Collections;
-using Infragistics.Collections.Services;
 using Infragistics.Controls;
 using System.Windows.Automation.Peers;
 

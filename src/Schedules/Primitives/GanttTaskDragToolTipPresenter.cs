@@ -14,11 +14,9 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Markup;
 using System.Windows.Controls;
-using Infragistics.Controls.Layouts.Primitives;
 using Infragistics.Controls.Schedules.Primitives;
 using Infragistics.Controls.Schedules;
 using Infragistics.Collections;
-using Infragistics.Collections.Services;
 using Infragistics.Controls;
 using System.Windows.Automation.Peers;
 

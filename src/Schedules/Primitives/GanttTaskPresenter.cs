@@ -15,8 +15,6 @@ using System.Windows.Controls;
 using Infragistics.Collections.Serialization;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation;
-using Infragistics.Controls.Schedules.Automation;
-using Infragistics.Collections.Serialization.Design;
 
 namespace Infragistics.Controls.Schedules.Primitives
 {

@@ -7,7 +7,6 @@ using Infragistics.Collections;
 using Infragistics.Controls.Schedules.Primitives;
 using System.Windows.Controls;
 using Infragistics.Collections.Serialization;
-using Infragistics.Collections.Serialization.Design;
 
 namespace Infragistics.Controls.Schedules.Primitives
 {

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 
 using Infragistics;
 using Infragistics.Controls.Primitives;
-using Infragistics.Controls.Layouts.Primitives;
 using System.Windows.Controls.Primitives;
 using Infragistics.Controls.Schedules.Primitives;
 using System.Windows.Input;
@@ -741,7 +740,7 @@ namespace Infragistics.Controls.Schedules.Primitives
 			if (utcDate.HasValue && 
 				null != _projectWorkingTimeCache &&
 				this._taskBarRoundingBehavior != GanttTaskBarRoundingBehavior.Never &&
-				this._taskBarRoundingBehavior == GanttTaskBarRoundingBehavior.Always &&
+				this._taskBarRoundingBehavior == GanttTaskBarRoundingBehavior.WhenProjectTimeZoneMatchesLocal &&
 				// can't do this really in another time zone
 				this._projectLocalToken == this.LocalTimeZoneToken)
 			{

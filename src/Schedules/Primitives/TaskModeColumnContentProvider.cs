@@ -134,9 +134,9 @@ namespace Infragistics.Controls.Schedules.Primitives
 				bool isActive = task == null || task.IsActive;
 
 				this._combo.Items.Add(Tuple.Create<object, object>(KnownBoxes.TrueBox,
-					provider[isActive ? ProjectTaskModeResource.ManualItem : ProjectTaskModeResource.InactiveManualItem]));
+					provider[isActive ? ProjectTaskModeResource.EditManuallyScheduled : ProjectTaskModeResource.EditInactiveManuallyScheduled]));
 				this._combo.Items.Add(Tuple.Create<object, object>(KnownBoxes.FalseBox,
-					provider[isActive ? ProjectTaskModeResource.AutoItem : ProjectTaskModeResource.InactiveAutoItem]));
+					provider[isActive ? ProjectTaskModeResource.EditAutomaticallyScheduled : ProjectTaskModeResource.EditInactiveAutomaticallyScheduled]));
 				this._combo.SelectedValuePath = "Item1";
 
 				if (_comboItemTemplate == null)
@@ -345,11 +345,11 @@ namespace Infragistics.Controls.Schedules.Primitives
 					ProjectTaskModeResource resource;
 
 					if (false.Equals(content))
-						resource = isActive ? ProjectTaskModeResource.AutoTask : ProjectTaskModeResource.InactiveAutoTask;
+						resource = isActive ? ProjectTaskModeResource.DisplayAutomaticallyScheduled : ProjectTaskModeResource.DisplayInactiveAutomaticallyScheduled;
 					else if (this._task != null && ProjectUtilities.GetPlaceholderState(this._task) != ProjectTaskStates.None)
-						resource = isActive ? ProjectTaskModeResource.ManualTaskPlaceholder : ProjectTaskModeResource.InactiveManualTaskPlaceholder;
+						resource = isActive ? ProjectTaskModeResource.DisplayManuallyScheduledPlaceholder : ProjectTaskModeResource.DisplayInactiveManuallyScheduledPlaceholder;
 					else
-						resource = isActive ? ProjectTaskModeResource.ManualTask : ProjectTaskModeResource.InactiveManualTask;
+						resource = isActive ? ProjectTaskModeResource.DisplayManuallyScheduled : ProjectTaskModeResource.DisplayInactiveManuallyScheduled;
 
 					template = this._infoProvider[resource] as DataTemplate;
 				}

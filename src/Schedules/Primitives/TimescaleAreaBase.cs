@@ -745,12 +745,12 @@ namespace Infragistics.Controls.Schedules.Primitives
 
 		#region ITypedSupportPropertyChangeNotifications Members
 
-		void ITypedSupportPropertyChangeNotifications<object, string>.AddListener(ITypedPropertyChangeListener<object, string> listener, bool useWeakReference)
+		public void AddListener(ITypedPropertyChangeListener<object, string> listener, bool useWeakReference)
 		{
 			((TypedPropertyChangeListenerList<object, string>)this._listeners).Add(listener, useWeakReference);
 		}
 
-		void ITypedSupportPropertyChangeNotifications<object, string>.RemoveListener(ITypedPropertyChangeListener<object, string> listener)
+		public void RemoveListener(ITypedPropertyChangeListener<object, string> listener)
 		{
 			((TypedPropertyChangeListenerList<object, string>)this._listeners).Remove(listener);
 		}

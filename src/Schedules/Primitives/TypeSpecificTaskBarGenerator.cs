@@ -186,7 +186,7 @@ namespace Infragistics.Controls.Schedules.Primitives
         {
             GanttTimescaleArea timescaleArea = this.Control;
             IProjectTask task = this.Task;
-			GanttView view = this.View;
+			ProjectView view = this.View;
 
 			bool isMouseOverTask = task == timescaleArea.TaskRowUnderMouse;
             TimeZoneToken localTimeZoneToken = timescaleArea.LocalTimeZoneToken;
@@ -297,7 +297,7 @@ namespace Infragistics.Controls.Schedules.Primitives
                 ProjectTask alphaTask = task as ProjectTask;
                 GanttTaskBarDragManager.DragOperationInfoBase dragInfo = timescaleArea.DragManager.DragInfo;
                 bool isSourceTask = dragInfo != null && dragInfo.SourceTask == task;
-                if (alphaTask == null || (isMouseOverTask == false && isSourceTask == false) || timescaleArea.TaskDependencyLineType == TaskDependencyLineType.None)
+                if (alphaTask == null || (isMouseOverTask == false && isSourceTask == false) || timescaleArea.TaskDependencyLineType == ProjectTaskDependencyLineType.None)
                 {
                     linkFinishVisibility = linkStartVisibility = Visibility.Hidden;
                 }

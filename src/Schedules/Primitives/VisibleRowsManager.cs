@@ -95,10 +95,10 @@ namespace Infragistics.Controls.Schedules.Primitives
 			if (relativePrimaryBarPosition == null || !usePrimaryBarHorizontalPosition)
 			{
 				ProjectTaskStates placeholderState = ProjectUtilities.GetPlaceholderState(task);
-				// Clears the OutsideSummaryRange bit so the comparisons below see only the
-				// placeholder bits, e.g. PlaceholderStart|OutsideSummaryRange becomes
+				// Clears the general Placeholder bit so the comparisons below see only the
+				// specific placeholder bits, e.g. PlaceholderStart|Placeholder becomes
 				// PlaceholderStart.
-				placeholderState &= ~ProjectTaskStates.OutsideSummaryRange;
+				placeholderState &= ~ProjectTaskStates.Placeholder;
 				if (placeholderState == ProjectTaskStates.PlaceholderStart)
 				{
 					// placeholder start
@@ -119,8 +119,8 @@ namespace Infragistics.Controls.Schedules.Primitives
 
 			// widen the rect so that the range covers the whole day-cell and not just the small
 			// area (position+extent) in the center of the cell that represents that day
-			actualStart = _owner.RoundToDays( actualStart );
-			actualFinish = _owner.RoundToDays( actualFinish, useExclusive: true );
+			actualStart = _owner.RoundToDays( actualStart, false );
+			actualFinish = _owner.RoundToDays( actualFinish, isFinish: true );
 
 			ItemPosition? positionNullable = _owner.GetPosition( 
 					ScheduleUtilities.ConvertFromUtc(_owner.LocalTimeZoneToken, new DateRange( actualStart ?? actualFinish.Value, actualFinish ?? actualStart.Value ) ), 

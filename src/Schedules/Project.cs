@@ -1616,8 +1616,8 @@ namespace Infragistics.Controls.Schedules
                     return false;
             }
 
-            // When the constraint has to change, a Default action becomes ModifyConstraint before
-            // handlers see it.
+            // When the constraint has to change, a DoNotModifyConstraint action becomes
+            // ModifyConstraint before handlers see it.
             if (constraintMustBeModified && action == ProjectTaskConstraintWarningAction.DoNotModifyConstraint)
             {
                 action = ProjectTaskConstraintWarningAction.ModifyConstraint;

@@ -3435,6 +3435,9 @@ namespace Infragistics.Controls.Schedules
 				{
 					transaction.Dispose();
 				}
+
+				if (shouldPerformSyncUpdates && !(bool)isSetInternally && _valueSynchronizer == null)
+					_previouslySetValue = propertyName;
 			}
 
 			return true;

@@ -450,9 +450,9 @@ namespace Infragistics.Controls.Schedules
 				if (this.Action == value)
 					return;
 
-				// Worked case: with ConstraintMustBeModified true and Action at UseNewConstraint,
-				// setting Continue throws ArgumentException and Action stays UseNewConstraint;
-				// with it false, Continue is accepted.
+				// Worked case: with ConstraintMustBeModified true and Action at ModifyConstraint,
+				// setting DoNotModifyConstraint throws ArgumentException and Action stays
+				// ModifyConstraint; with it false, DoNotModifyConstraint is accepted.
 				if (value == ProjectTaskConstraintWarningAction.DoNotModifyConstraint && this.ConstraintMustBeModified)
 					throw new ArgumentException(Project.GetString("LE_InvalidProjectTaskConstraintWarningAction"), "value");
 

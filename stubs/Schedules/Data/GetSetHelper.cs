@@ -18,10 +18,24 @@ namespace Infragistics
 			MethodInfo setter = property.GetSetMethod(true);
 
 			if (getter != null)
-				this.Getter = owner => (TProperty)getter.Invoke(owner, null);
+				this.Getter = owner => (TProperty)Invoke(getter, owner, null);
 
 			if (setter != null)
-				this.Setter = (owner, value) => setter.Invoke(owner, new object[] { value });
+				this.Setter = (owner, value) => Invoke(setter, owner, new object[] { value });
+		}
+
+		// the accessor's own exception, not the reflection wrapper
+		private static object Invoke(MethodInfo method, TOwner owner, object[] args)
+		{
+			try
+			{
+				return method.Invoke(owner, args);
+			}
+			catch (TargetInvocationException e) when (e.InnerException != null)
+			{
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+				throw;
+			}
 		}
 	}
 

@@ -613,6 +613,7 @@ namespace Infragistics.Controls.Schedules
             {
                 lm.ValidateMinimumFieldMappings(errors);
                 lm.ValidateInterdependentPropertyMappings(errors);
+                lm.GetErrors(errors);
             }
         }
 

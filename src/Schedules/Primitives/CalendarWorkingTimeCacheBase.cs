@@ -258,7 +258,7 @@ namespace Infragistics.Controls.Schedules.Primitives
                         {
                             DateRecurrence rule = exception.Recurrence ?? this.EmptyRecurrenceInstance;
 
-                            RecurrenceInfo recurrencesInfo = new RecurrenceInfo(rule, date, TimeSpan.Zero, _token, this);
+                            RecurrenceInfo recurrencesInfo = new RecurrenceInfo(rule, exception.DateRange.Start, TimeSpan.Zero, _token, this);
                             calculator = _recurrenceFactory.GetCalculator(recurrencesInfo);
                         }
 

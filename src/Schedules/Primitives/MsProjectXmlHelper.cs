@@ -440,7 +440,14 @@ namespace Infragistics.Controls.Schedules.Primitives
                 if (localSettings != null && localSettings.IsFrozen)
                     throw new InvalidOperationException(Project.GetString("LE_CannotLoadWithFrozenSettings"));
 
-                using (XmlReader reader = XmlReader.Create(stream))
+                // the parsing below steps from element to element over the whitespace between them, so an unindented file is indented first
+                var document = new XmlDocument();
+                document.Load(stream);
+                var indented = new StringBuilder();
+                using (XmlWriter writer = XmlWriter.Create(indented, new XmlWriterSettings { Indent = true }))
+                    document.Save(writer);
+
+                using (XmlReader reader = XmlReader.Create(new StringReader(indented.ToString())))
                 {
                     localToken = localToken ?? project.TimeZoneInfoProviderResolved.LocalToken;
                     ImportHelper helper = new ImportHelper(project, reader, localToken);
@@ -1919,7 +1926,8 @@ namespace Infragistics.Controls.Schedules.Primitives
                     return;
                 }
 
-                var recurrence = exception.Recurrence;
+                // an exception without a recurrence holds on each day of its range
+                var recurrence = exception.Recurrence ?? new DateRecurrence { Until = dateRange.End };
 
                 int exceptionType;
                 int? daysOfWeek = null;
@@ -2084,14 +2092,14 @@ namespace Infragistics.Controls.Schedules.Primitives
                             monthDay = dayOfMonthRecurrenceRule.DayOfMonth;
                             month = monthPosition = monthItem = null;
                         }
-                        else if (dayOfWeekRecurrenceRulesCount == 1)
+                        else if (dayOfWeekRecurrenceRulesCount == 1 || (subsetRecurrenceRule != null && monthItem.HasValue))
                         {
                             exceptionType = 5; // MonthDayRelative ---> occurs on the first/second/third/fourth/last day/weekday/weekend/monday/tuesday/etc of every month
                         }
                         else
                         {
                             if (CoreUtilities.IsDebuggerLogging())
-                                CoreUtilities.DebuggerLog(40, "Global", string.Format("Can't write Project XML out for an exception with a monthly recurrency frequency without having either a DayOnMonthRecurrrenceRule or 1 and only one DayOfWeekRecurrenceRule: '{0}'",
+                                CoreUtilities.DebuggerLog(40, "Global", string.Format("Can't write Project XML out for an exception with a monthly recurrency frequency without having either a DayOnMonthRecurrrenceRule, 1 and only one DayOfWeekRecurrenceRule or the DayOfWeekRecurrenceRules of a day, weekday or weekend day at a position: '{0}'",
                                     recurrence) + Environment.NewLine);
                             return;
                         }

@@ -440,7 +440,7 @@ namespace Infragistics
 	public abstract class PropertyStorageListManager<TViewItem, TMappingKey> : ListManager<TViewItem, TMappingKey>, IPropInfoVisitor
 		where TViewItem : class
 	{
-		public abstract class PropertyStoreWrapperBase : ISupportValueChangeNotifications<TViewItem>
+		public abstract class PropertyStoreWrapperBase : ISupportValueChangeNotifications<TViewItem>, IDataSourceStore
 		{
 			internal readonly PropertyStorageListManager<TViewItem, TMappingKey> _manager;
 			internal readonly ValueChangeListenerList<TViewItem> _listeners = new ValueChangeListenerList<TViewItem>();

@@ -27,6 +27,12 @@ namespace Infragistics
 		Replace
 	}
 
+	/// <summary>A store that may read and write a field of the data items.</summary>
+	internal interface IDataSourceStore
+	{
+		bool DoesDataComeFromDataSource { get; }
+	}
+
 	internal interface IPropInfoVisitor
 	{
 		IPropertyStore Visit<TItem, TValue>(StoragePropsInfo.TypedPropInfo<TItem, TValue> prop);
@@ -197,12 +203,20 @@ namespace Infragistics
 				if (_equalityComparer.Equals(sourceVal, destVal))
 					return;
 
+				// the contents go into the value that the destination holds (none is held by a data field, read anew each time)
 				if ((_copyMethod == CopyMethod.Custom || _copyMethod == CopyMethod.ClearAndAddItems)
-					&& sourceVal != null && destVal != null && !object.ReferenceEquals(sourceVal, destVal)
-					&& _owner != null && _owner.CopyContentsOverride(this, sourceVal, destVal, MergeMethod.Replace))
+					&& destVal != null && !object.ReferenceEquals(sourceVal, destVal) && !IsDataField(dest, _key)
+					&& _owner != null && _owner.CopyContentsOverride(this, sourceVal != null ? (object)sourceVal : new object[0], destVal, MergeMethod.Replace))
 					return;
 
 				dest.SetValue<TValue>(destItem, _key, sourceVal);
+			}
+
+			private static bool IsDataField<T>(IPropertyStorage<T, int> storage, int key)
+			{
+				var storages = storage as PropertyStorage<T, int>;
+				var store = storages != null ? storages.PropertyStores[key] as IDataSourceStore : null;
+				return store != null && store.DoesDataComeFromDataSource;
 			}
 
 			public override IPropertyStore CreateStore()

@@ -238,7 +238,7 @@ namespace Infragistics.Controls.Grids
 	{
 	}
 
-	/// <summary>A column bound to no field: its cells show the row's data item through <see cref="ItemTemplate"/>.</summary>
+	/// <summary>A column bound to no field: its cells show <see cref="ItemTemplate"/> over the row's data item (as RowData).</summary>
 	public class UnboundColumn : Column
 	{
 		private DataTemplate _itemTemplate;

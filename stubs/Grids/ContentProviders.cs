@@ -213,7 +213,13 @@ namespace Infragistics.Controls.Grids.Primitives
 			if (column == null)
 				return null;
 
-			return new ContentPresenter { Content = cell.Row.Data, ContentTemplate = column.ItemTemplate };
+			return new ContentPresenter { Content = new UnboundColumnDataContext { RowData = cell.Row.Data }, ContentTemplate = column.ItemTemplate };
 		}
+	}
+
+	/// <summary>What the item template of an unbound column's cell is bound to: the row's data item as <see cref="RowData"/>.</summary>
+	public class UnboundColumnDataContext
+	{
+		public object RowData { get; internal set; }
 	}
 }

@@ -438,11 +438,6 @@ namespace Infragistics.Controls.Grids
 				Row row = cell == null ? null : cell.Row as Row;
 				if (row != null)
 					this.ScrollIntoView(row);
-
-				bool wasSetting = _settingActiveItem;
-				_settingActiveItem = true;
-				try { this.ActiveItem = row == null ? null : row.Data; }
-				finally { _settingActiveItem = wasSetting; }
 			}
 
 			if (allowSelection && cell is Cell)
@@ -457,6 +452,16 @@ namespace Infragistics.Controls.Grids
 
 			if (changed && this.ActiveCellChanged != null)
 				this.ActiveCellChanged(this, EventArgs.Empty);
+
+			// the active item follows the active cell once its change is told, so that listeners see the new cell first
+			if (changed)
+			{
+				Row activeRow = _activeCell == null ? null : _activeCell.Row as Row;
+				bool wasSetting = _settingActiveItem;
+				_settingActiveItem = true;
+				try { this.ActiveItem = activeRow == null ? null : activeRow.Data; }
+				finally { _settingActiveItem = wasSetting; }
+			}
 		}
 
 		/// <summary>Selects the cell; a select gesture with Ctrl adds it to (or takes it from) the selection, otherwise it replaces the selection.</summary>
@@ -946,6 +951,10 @@ namespace Infragistics.Controls.Grids
 
 				return;
 			}
+
+			// keys with Alt are the host's (its commands), not the grid's navigation
+			if ((Keyboard.Modifiers & ModifierKeys.Alt) != 0)
+				return;
 
 			switch (key)
 			{

@@ -17,7 +17,7 @@ namespace Infragistics.Controls.Schedules.Primitives
 
 		internal GanttCommandsHelper()
 		{
-			// states that stop every command that changes the project or the grid
+			// states that stop every command that changes the project or the grid (the timescale still scrolls while a bar is dragged)
 			const GanttStates Busy = GanttStates.IsInEditMode | GanttStates.IsDraggingTaskBar;
 			const GanttStates BusyOrReadOnly = Busy | GanttStates.ProjectIsReadOnly;
 			const GanttStates Tasks = GanttStates.Project | GanttStates.ProjectTasks;
@@ -34,10 +34,10 @@ namespace Infragistics.Controls.Schedules.Primitives
 			this.Add(GanttCommandId.ScrollToProjectFinish, GanttStates.Project, Busy, new KeyGestureInfo(Key.End, ModifierKeys.Alt));
 			this.Add(GanttCommandId.ScrollToTaskStart, GanttStates.Project | GanttStates.ProjectTask, Busy, new KeyGestureInfo(Key.F5, ModifierKeys.Control | ModifierKeys.Shift));
 			this.Add(GanttCommandId.ScrollToTaskFinish, GanttStates.Project | GanttStates.ProjectTask, Busy);
-			this.Add(GanttCommandId.ScrollToNextTimescaleItem, GanttStates.Project, Busy, new KeyGestureInfo(Key.Right, ModifierKeys.Alt));
-			this.Add(GanttCommandId.ScrollToPreviousTimescaleItem, GanttStates.Project, Busy, new KeyGestureInfo(Key.Left, ModifierKeys.Alt));
-			this.Add(GanttCommandId.ScrollToNextTimescalePage, GanttStates.Project, Busy, new KeyGestureInfo(Key.PageDown, ModifierKeys.Alt));
-			this.Add(GanttCommandId.ScrollToPreviousTimescalePage, GanttStates.Project, Busy, new KeyGestureInfo(Key.PageUp, ModifierKeys.Alt));
+			this.Add(GanttCommandId.ScrollToNextTimescaleItem, GanttStates.Project, GanttStates.IsInEditMode, new KeyGestureInfo(Key.Right, ModifierKeys.Alt));
+			this.Add(GanttCommandId.ScrollToPreviousTimescaleItem, GanttStates.Project, GanttStates.IsInEditMode, new KeyGestureInfo(Key.Left, ModifierKeys.Alt));
+			this.Add(GanttCommandId.ScrollToNextTimescalePage, GanttStates.Project, GanttStates.IsInEditMode, new KeyGestureInfo(Key.PageDown, ModifierKeys.Alt));
+			this.Add(GanttCommandId.ScrollToPreviousTimescalePage, GanttStates.Project, GanttStates.IsInEditMode, new KeyGestureInfo(Key.PageUp, ModifierKeys.Alt));
 			this.Add(GanttCommandId.ChangeTaskToInactive, Tasks, BusyOrReadOnly);
 			this.Add(GanttCommandId.ChangeTaskToActive, Tasks, BusyOrReadOnly);
 			this.Add(GanttCommandId.ToggleTaskActive, Tasks, BusyOrReadOnly);

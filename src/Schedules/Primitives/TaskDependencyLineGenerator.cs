@@ -467,6 +467,8 @@ internal class TaskDependencyLineGenerator : Infragistics.Controls.Primitives.El
 
                                 var links = task.GetDependenciesIfAllocated(isPredecessor);
 
+                                if (links == null)
+                                    continue;
 
                                 foreach (var link in links)
                                 {

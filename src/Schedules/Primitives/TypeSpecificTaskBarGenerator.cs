@@ -505,8 +505,8 @@ namespace Infragistics.Controls.Schedules.Primitives
 					double divvy = Math.Max( Math.Max( maxMiddleInfoHeight, minHeight ) - totalPositionInfo.Height, 0 );
 					
 					// and divvy up the positions
-					margin.Top		+= maxTopInfoHeight		+ divvy / 2;
-					margin.Bottom	+= maxBottomInfoHeight	+ ( divvy - divvy / 2);
+					margin.Top		+= divvy / 2;
+					margin.Bottom	+= ( divvy - divvy / 2);
 
 					this.Control.VisibleRowsManager.SetRelativePrimaryBarPosition(this.Task, new BarPositionInfo(leftShapePosition, middleShapePosition, rightShapePosition, margin));
 				}

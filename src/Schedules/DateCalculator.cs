@@ -171,15 +171,7 @@ namespace Infragistics.Controls.Schedules
 
 		private static DateTime AddTicks(DateTime date, long ticks)
 		{
-			long result = date.Ticks + ticks;
-
-			if (result < DateTime.MinValue.Ticks)
-				return DateTime.MinValue;
-
-			if (result > DateTime.MaxValue.Ticks)
-				return DateTime.MaxValue;
-
-			return new DateTime(result, date.Kind);
+			return DateTime.SpecifyKind(ProjectUtilities.DateFromTicks(date.Ticks + ticks), date.Kind);
 		}
 
 		#endregion //AddTicks

@@ -7,12 +7,5 @@ namespace Infragistics.Controls.Schedules
 	/// </summary>
 	public class ProjectCalendarPropertyMappingCollection : Infragistics.PropertyMappingCollection<ProjectCalendarProperty, ProjectCalendarPropertyMapping>
 	{
-		/// <summary>
-		/// Adds a mapping of <paramref name="calendarProperty"/> to the data item property <paramref name="dataObjectProperty"/>.
-		/// </summary>
-		public void Add(ProjectCalendarProperty calendarProperty, string dataObjectProperty)
-		{
-			this.Add(CreateNew(calendarProperty, dataObjectProperty));
-		}
 	}
 }

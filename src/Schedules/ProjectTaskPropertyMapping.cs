@@ -7,14 +7,6 @@ namespace Infragistics.Controls.Schedules
 	/// </summary>
 	public class ProjectTaskPropertyMapping : Infragistics.PropertyMappingBase<ProjectTaskProperty>
 	{
-		/// <summary>
-		/// Gets or sets the task property that is mapped.
-		/// </summary>
-		public ProjectTaskProperty TaskProperty
-		{
-			get { return this.ScheduleProperty; }
-			set { this.ScheduleProperty = value; }
-		}
 	}
 
 	/// <summary>
@@ -22,12 +14,5 @@ namespace Infragistics.Controls.Schedules
 	/// </summary>
 	public class ProjectTaskPropertyMappingCollection : Infragistics.PropertyMappingCollection<ProjectTaskProperty, ProjectTaskPropertyMapping>
 	{
-		/// <summary>
-		/// Adds a mapping of <paramref name="taskProperty"/> to the data item property <paramref name="dataObjectProperty"/>.
-		/// </summary>
-		public void Add(ProjectTaskProperty taskProperty, string dataObjectProperty)
-		{
-			this.Add(CreateNew(taskProperty, dataObjectProperty));
-		}
 	}
 }

@@ -1,3 +1,4 @@
+// The sort comparers of the built-in columns whose values or texts don't sort as they are.
 using System;
 using System.Collections.Generic;
 
@@ -44,10 +45,7 @@ namespace Infragistics.Controls.Schedules
 				: string.Compare(x.Text, y.Text, StringComparison.CurrentCultureIgnoreCase);
 		}
 	}
-}
 
-namespace Infragistics.Controls.Schedules
-{
 	// The comparers of the built-in text columns of links and resources: the texts compare as lists of ids and names,
 	// numbers by their value ("2,10" after "2,9").
 	internal class ProjectTaskDependencyStringSortComparer : IComparer<IProjectTask>

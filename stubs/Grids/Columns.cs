@@ -48,16 +48,6 @@ namespace Infragistics.Controls.Grids
 	/// <summary>Describes the data field that a column shows.</summary>
 	public class DataField
 	{
-		internal DataField(string name, Type fieldType)
-		{
-			this.Name = name;
-			this.FieldType = fieldType;
-		}
-
-		public string Name { get; private set; }
-
-		public Type FieldType { get; private set; }
-
 		public string FormatString { get; set; }
 	}
 
@@ -134,7 +124,7 @@ namespace Infragistics.Controls.Grids
 
 		public DataField DataField
 		{
-			get { return new DataField(this.Key, this.DataType) { FormatString = this.FormatString }; }
+			get { return new DataField { FormatString = this.FormatString }; }
 		}
 
 		/// <summary>The format that the column's value is shown with, unless <see cref="FormatStringResolved"/> says otherwise.</summary>

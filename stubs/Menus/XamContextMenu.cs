@@ -75,11 +75,6 @@ namespace Infragistics.Controls.Menus
 		public static readonly DependencyProperty ManagerProperty = DependencyProperty.RegisterAttached("Manager",
 			typeof(ContextMenuManager), typeof(ContextMenuService), new PropertyMetadata(null, OnManagerChanged));
 
-		public static ContextMenuManager GetManager(DependencyObject d)
-		{
-			return (ContextMenuManager)d.GetValue(ManagerProperty);
-		}
-
 		public static void SetManager(DependencyObject d, ContextMenuManager value)
 		{
 			d.SetValue(ManagerProperty, value);

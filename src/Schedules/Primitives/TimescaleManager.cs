@@ -273,7 +273,7 @@ namespace Infragistics.Controls.Schedules.Primitives
 
 			_visibleStart = isStart
 				? interval.Start
-				: AddTicks(interval.End, -(long)(_viewportExtent * _ticksPerPixel));
+				: ProjectUtilities.DateFromTicks(interval.End.Ticks - (long)(_viewportExtent * _ticksPerPixel));
 
 			this.VerifyVisibleDateRange();
 		}
@@ -311,8 +311,8 @@ namespace Infragistics.Controls.Schedules.Primitives
 			DateRange bounds = _minimumRange ?? new DateRange(_anchorDate);
 			long room = Math.Max((visible.End - visible.Start).Ticks, TimeSpan.TicksPerDay);
 
-			_scrollStart = AddTicks(visible.Start < bounds.Start ? visible.Start : bounds.Start, -room);
-			DateTime scrollEnd = AddTicks(visible.End > bounds.End ? visible.End : bounds.End, room);
+			_scrollStart = ProjectUtilities.DateFromTicks(ProjectUtilities.Min(visible.Start, bounds.Start).Ticks - room);
+			DateTime scrollEnd = ProjectUtilities.DateFromTicks(ProjectUtilities.Max(visible.End, bounds.End).Ticks + room);
 
 			double smallChange = this.GetTouchFirstIntervalWidth();
 			double largeChange = 0;
@@ -346,17 +346,6 @@ namespace Infragistics.Controls.Schedules.Primitives
 
 		#region Private Methods
 
-		private static DateTime AddTicks(DateTime date, long ticks)
-		{
-			if (ticks > 0 && date.Ticks > DateTime.MaxValue.Ticks - ticks)
-				return new DateTime(DateTime.MaxValue.Ticks, date.Kind);
-
-			if (ticks < 0 && date.Ticks < -ticks)
-				return new DateTime(0, date.Kind);
-
-			return new DateTime(date.Ticks + ticks, date.Kind);
-		}
-
 		// the interval of the smallest band before the one holding the anchor date
 		private DateTime GetDefaultVisibleStart()
 		{
@@ -376,7 +365,7 @@ namespace Infragistics.Controls.Schedules.Primitives
 			if (_isSyncingScrollInfo || property != "Offset" || _ticksPerPixel <= 0)
 				return;
 
-			_visibleStart = AddTicks(_scrollStart, (long)(_scrollInfo.Offset * _ticksPerPixel));
+			_visibleStart = ProjectUtilities.DateFromTicks(_scrollStart.Ticks + (long)(_scrollInfo.Offset * _ticksPerPixel));
 			this.VerifyVisibleDateRange();
 		}
 
@@ -387,7 +376,7 @@ namespace Infragistics.Controls.Schedules.Primitives
 			if (_ticksPerPixel > 0)
 			{
 				DateTime start = _visibleStart ?? this.GetDefaultVisibleStart();
-				range = new DateRange(start, AddTicks(start, (long)Math.Round(_viewportExtent * _ticksPerPixel)));
+				range = new DateRange(start, ProjectUtilities.DateFromTicks(start.Ticks + (long)Math.Round(_viewportExtent * _ticksPerPixel)));
 			}
 
 			if (range == _visibleDateRange)

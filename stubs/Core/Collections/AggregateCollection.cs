@@ -79,22 +79,6 @@ namespace Infragistics.Collections
 			}
 		}
 
-		public override int IndexOf(T item)
-		{
-			var comparer = EqualityComparer<T>.Default;
-			int index = 0;
-
-			foreach (T candidate in this)
-			{
-				if (comparer.Equals(candidate, item))
-					return index;
-
-				index++;
-			}
-
-			return -1;
-		}
-
 		private IEnumerable<IEnumerable> Lists()
 		{
 			if (_collections != null)

@@ -13,11 +13,6 @@ namespace Infragistics.Collections
 	{
 		private readonly List<WeakReference> _items = new List<WeakReference>();
 
-		public int Count
-		{
-			get { this.Compact(); return _items.Count; }
-		}
-
 		public void Add(T item)
 		{
 			_items.Add(new WeakReference(item));
@@ -127,15 +122,6 @@ namespace Infragistics.Collections
 
 		public TValue this[TKey key]
 		{
-			get
-			{
-				TValue value;
-
-				if (!this.TryGetValue(key, out value))
-					throw new KeyNotFoundException();
-
-				return value;
-			}
 			set
 			{
 				this.Compact();

@@ -12,10 +12,7 @@ namespace Infragistics.Windows.Licensing
 	{
 		public UltraLicenseAttribute(string productName)
 		{
-			this.ProductName = productName;
 		}
-
-		public string ProductName { get; }
 	}
 
 	/// <summary>A granted licence. None is ever granted, so none can be created.</summary>

@@ -42,10 +42,6 @@ namespace Infragistics.Themes
 			{ "Spin.SpinButtonIconBrush", () => SystemColors.ControlTextBrush },
 		};
 
-		public BrushExtension()
-		{
-		}
-
 		public BrushExtension(string role)
 		{
 			this.Role = role;

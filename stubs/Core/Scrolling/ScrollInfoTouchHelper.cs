@@ -21,7 +21,7 @@ namespace Infragistics.Controls.Primitives
 		private FrameworkElement _scrollArea;
 		private bool _isEnabled = true, _touchDown, _scrolled;
 
-		/// <param name="horizontal">The horizontal scroll info, the unit of its offset and, for <see cref="ScrollType.Item"/>, the pixel width of an item.</param>
+		/// <param name="horizontal">The horizontal scroll info (its offset in pixels, the only unit its caller uses), its unit and the width of its first interval.</param>
 		/// <param name="getScrollMode">Gives the directions a touch at a point of the scroll area may scroll in.</param>
 		protected ScrollInfoTouchHelper(Tuple<ScrollInfo, ScrollType, Func<double>> horizontal, Func<FrameworkElement, Point, UIElement, TouchScrollMode> getScrollMode)
 		{
@@ -160,10 +160,7 @@ namespace Infragistics.Controls.Primitives
 			ScrollInfo vertical = this.VerticalScrollInfo;
 
 			if (delta.X != 0 && horizontal != null)
-			{
-				double itemWidth = _horizontal.Item2 == ScrollType.Item && _horizontal.Item3 != null ? _horizontal.Item3() : 1;
-				horizontal.Offset -= delta.X / Math.Max(1, itemWidth);
-			}
+				horizontal.Offset -= delta.X;
 
 			if (delta.Y != 0 && vertical != null && vertical.Viewport > 0 && _scrollArea.ActualHeight > 0)
 				vertical.Offset -= delta.Y * vertical.Viewport / _scrollArea.ActualHeight;

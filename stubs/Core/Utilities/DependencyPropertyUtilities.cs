@@ -1,4 +1,4 @@
-// Stand-in for the maker's core library: dependency property registration helpers, shared boxed values and a change-notifying metadata. Written from its callers in src/.
+// Stand-in for the maker's core library: dependency property registration helpers and shared boxed values. Written from its callers in src/.
 using System;
 using System.Windows;
 
@@ -9,12 +9,9 @@ namespace Infragistics
 	{
 		#region Nested types
 
+		/// <summary>Named by a using alias of its callers only; no value of it is used.</summary>
 		public enum DependencyPropertyKind
 		{
-			Normal,
-			ReadOnly,
-			Attached,
-			AttachedReadOnly,
 		}
 
 		[Flags]
@@ -113,20 +110,6 @@ namespace Infragistics
 		public static object FromValue(bool value)
 		{
 			return value ? TrueBox : FalseBox;
-		}
-	}
-
-	/// <summary>Property metadata whose change callback runs on every change of the property's value.</summary>
-	public class UINotifyPropertyChangedPropertyMetadata : PropertyMetadata
-	{
-		public UINotifyPropertyChangedPropertyMetadata(PropertyChangedCallback changedCallback)
-			: base(changedCallback)
-		{
-		}
-
-		public UINotifyPropertyChangedPropertyMetadata(object defaultValue, PropertyChangedCallback changedCallback)
-			: base(defaultValue, changedCallback)
-		{
 		}
 	}
 }

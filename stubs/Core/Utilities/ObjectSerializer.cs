@@ -453,12 +453,6 @@ namespace Infragistics
 	{
 		public DependencyPropertyTargetTypeAttribute(Type targetType, string propertyName)
 		{
-			this.TargetType = targetType;
-			this.PropertyName = propertyName;
 		}
-
-		public Type TargetType { get; private set; }
-
-		public string PropertyName { get; private set; }
 	}
 }

@@ -1,5 +1,9 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Resources;
+using System.Text;
 using Infragistics;
 using Infragistics.Controls.Primitives;
 using Xunit;
@@ -64,6 +68,22 @@ namespace XamGantt.Tests
 			children.Add(lines);
 			// a child with positioning that may go goes before those without
 			Assert.Equal(new object[] { lines, plain, grid, bars }, helper.GetOrderedItems().ToArray());
+		}
+
+		[Fact]
+		public void TheDragCursorTemplatesAreInTheLibrary()
+		{
+			// GanttCursors loads Cursors/CursorTemplates.xaml in the first layout of a task bar and looks up these keys
+			var assembly = typeof(ExtentTracker<string>).Assembly;
+			using (var reader = new ResourceReader(assembly.GetManifestResourceStream(assembly.GetName().Name + ".g.resources")))
+			{
+				var baml = reader.Cast<DictionaryEntry>().Single(e => (string)e.Key == "cursors/cursortemplates.baml");
+				var bytes = new MemoryStream();
+				((Stream)baml.Value).CopyTo(bytes);
+				string text = Encoding.UTF8.GetString(bytes.ToArray());
+				foreach (string key in new[] { "MoveEWCursor", "Link", "ResizeRightCursor", "ResizePercentCursor" })
+					Assert.Contains(key, text);
+			}
 		}
 	}
 }

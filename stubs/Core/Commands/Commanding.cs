@@ -1,6 +1,7 @@
 // Stand-in for the maker's core library: commanding. A command source attached to an element runs its command on the
-// command target that supports it when the element raises its event; targets are found up the element tree or among the
-// registered ones; a change notice re-queries the sources' CanExecute. Written from its callers in src/.
+// command target that supports it when the element raises its event, with the source's parameter or else the target's;
+// targets are found up the element tree or among the registered ones; a change notice re-queries the sources' CanExecute.
+// A source is a Freezable so that bindings on it (its parameter) see the element's data context. Written from its callers in src/.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -51,8 +52,11 @@ namespace Infragistics.Controls
 	/// Set through <see cref="Commanding.CommandProperty"/> on an element; runs its command on the resolved target when the
 	/// element raises the event named by <see cref="EventName"/>, and keeps the element enabled only while the command can run.
 	/// </summary>
-	public abstract class CommandSource : DependencyObject
+	public abstract class CommandSource : Freezable
 	{
+		public static readonly DependencyProperty CommandParameterProperty = DependencyProperty.Register("CommandParameter",
+			typeof(object), typeof(CommandSource), new PropertyMetadata(null, (d, e) => ((CommandSource)d).Requery()));
+
 		private static readonly MethodInfo HandlerMethod = typeof(CommandSource).GetMethod(nameof(OnSourceEvent), BindingFlags.Instance | BindingFlags.NonPublic);
 		private ICommand _command;
 		private EventInfo _event;
@@ -61,6 +65,13 @@ namespace Infragistics.Controls
 		public ICommand Command
 		{
 			get { return _command ?? (_command = this.ResolveCommand()); }
+		}
+
+		/// <summary>The parameter to query and run the command with; when null, the target's (<see cref="ICommandTarget.GetParameter"/>).</summary>
+		public object CommandParameter
+		{
+			get { return this.GetValue(CommandParameterProperty); }
+			set { this.SetValue(CommandParameterProperty, value); }
 		}
 
 		/// <summary>The event of the source element that runs the command.</summary>
@@ -75,6 +86,11 @@ namespace Infragistics.Controls
 		public object Target { get; private set; }
 
 		protected abstract ICommand ResolveCommand();
+
+		protected override Freezable CreateInstanceCore()
+		{
+			return (Freezable)Activator.CreateInstance(this.GetType());
+		}
 
 		internal void Attach(FrameworkElement element)
 		{
@@ -113,7 +129,7 @@ namespace Infragistics.Controls
 				commandBase.CommandSource = this;
 			try
 			{
-				object parameter = target == null ? null : target.GetParameter(this);
+				object parameter = this.CommandParameter ?? (target == null ? null : target.GetParameter(this));
 				bool canExecute = command.CanExecute(parameter);
 
 				if (execute && canExecute)
@@ -180,6 +196,10 @@ namespace Infragistics.Controls
 
 		private static void OnCommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
+			// a change of the source's own parameter, not a new source
+			if (e.OldValue == e.NewValue)
+				return;
+
 			if (e.OldValue is CommandSource oldSource)
 				oldSource.Detach();
 

@@ -10,13 +10,13 @@ namespace GanttExample
 		[STAThread]
 		private static void Main()
 		{
-			var project = new Project { Start = new DateTime(2027, 1, 4, 8, 0, 0) };
+			var project = new Project { Start = new DateTime(2027, 1, 4, 8, 0, 0, DateTimeKind.Local).ToUniversalTime() };
 
-			var design = new ProjectTask { TaskName = "Design", Duration = TimeSpan.FromHours(16) };
-			var build = new ProjectTask { TaskName = "Build" };
-			var code = new ProjectTask { TaskName = "Code", Duration = TimeSpan.FromHours(24) };
-			var test = new ProjectTask { TaskName = "Test", Duration = TimeSpan.FromHours(8) };
-			var release = new ProjectTask { TaskName = "Release", IsMilestone = true };
+			var design = new ProjectTask { TaskName = "Design", IsManual = false, Duration = TimeSpan.FromHours(16) };
+			var build = new ProjectTask { TaskName = "Build", IsManual = false };
+			var code = new ProjectTask { TaskName = "Code", IsManual = false, Duration = TimeSpan.FromHours(24) };
+			var test = new ProjectTask { TaskName = "Test", IsManual = false, Duration = TimeSpan.FromHours(8) };
+			var release = new ProjectTask { TaskName = "Release", IsManual = false, IsMilestone = true };
 
 			project.RootTask.Tasks.Add(design);
 			project.RootTask.Tasks.Add(build);

@@ -64,7 +64,7 @@ namespace Infragistics.Controls.Schedules
 				return this.Subtract(date, new ProjectDuration(span.Negate(), duration.Value.Format, duration.Value.IsEstimated), task, !isSpan, isFixedDate);
 
 			if (duration.Value.Format.IsElapsed())
-				return AddTicks(date.Value, span.Ticks);
+				return isSpan ? AddTicks(date.Value, span.Ticks) : this.SnapForward(AddTicks(date.Value, span.Ticks));
 
 			return this.Move(date.Value, span.Ticks, true, isSpan);
 		}
@@ -92,7 +92,7 @@ namespace Infragistics.Controls.Schedules
 				return this.Add(date, new ProjectDuration(span.Negate(), duration.Value.Format, duration.Value.IsEstimated), task, !isSpan, isFixedDate);
 
 			if (duration.Value.Format.IsElapsed())
-				return AddTicks(date.Value, -span.Ticks);
+				return isSpan ? AddTicks(date.Value, -span.Ticks) : this.SnapBackward(AddTicks(date.Value, -span.Ticks));
 
 			return this.Move(date.Value, span.Ticks, false, !isSpan);
 		}

@@ -4283,8 +4283,9 @@ namespace Infragistics.Controls.Schedules
 
             private void PerformInitialPass( ProjectTask task )
             {
-                if ( _hasRemovedResources )
-                    task.OnProjectResourcesRemoved( _currentResources );
+                // the assignments to resources that are no longer in the project are dropped
+                if ( _hasRemovedResources && task._resources != null )
+                    task.OnProjectResourcesRemoved( task._resources.Select( r => r.ResourceId ).Except( _currentResources ).ToList() );
 
 				if (_hasRenamedResources)
 					task.OnResourceNameChanged();

@@ -33,6 +33,10 @@ namespace Infragistics.Controls.Schedules
 	/// </summary>
 	public class DayOfWeekRecurrenceRule : DateRecurrenceRuleBase
 	{
+		public DayOfWeekRecurrenceRule()
+		{
+		}
+
 		public DayOfWeekRecurrenceRule(DayOfWeek day, int relativePosition)
 		{
 			this.Day = day;
@@ -47,6 +51,10 @@ namespace Infragistics.Controls.Schedules
 	/// <summary>Dates on a day of the month; a negative day counts from the end of the month (-1 is the last day).</summary>
 	public class DayOfMonthRecurrenceRule : DateRecurrenceRuleBase
 	{
+		public DayOfMonthRecurrenceRule()
+		{
+		}
+
 		public DayOfMonthRecurrenceRule(int dayOfMonth)
 		{
 			this.DayOfMonth = dayOfMonth;
@@ -58,6 +66,10 @@ namespace Infragistics.Controls.Schedules
 	/// <summary>Dates in a month of the year (1 to 12).</summary>
 	public class MonthOfYearRecurrenceRule : DateRecurrenceRuleBase
 	{
+		public MonthOfYearRecurrenceRule()
+		{
+		}
+
 		public MonthOfYearRecurrenceRule(int month)
 		{
 			this.Month = month;
@@ -69,6 +81,10 @@ namespace Infragistics.Controls.Schedules
 	/// <summary>Keeps the nth of the dates that the other rules give in each interval; a negative n counts from the end.</summary>
 	public class SubsetRecurrenceRule : DateRecurrenceRuleBase
 	{
+		public SubsetRecurrenceRule()
+		{
+		}
+
 		public SubsetRecurrenceRule(int occurrenceInstance)
 		{
 			this.OccurrenceInstance = occurrenceInstance;

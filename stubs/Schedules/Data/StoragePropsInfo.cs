@@ -200,7 +200,8 @@ namespace Infragistics
 				TValue sourceVal = source.GetValue<TValue>(sourceItem, _key);
 				TValue destVal = dest.GetValue<TValue>(destItem, _key);
 
-				if (_equalityComparer.Equals(sourceVal, destVal))
+				// a value the destination does not hold yet is copied even when it equals the default (an edit's snapshot holds every value)
+				if (dest.HasValue(destItem, _key) && _equalityComparer.Equals(sourceVal, destVal))
 					return;
 
 				// the contents go into the value that the destination holds (none is held by a data field, read anew each time)

@@ -1,10 +1,13 @@
-// Stand-in for the maker's editors library: a month calendar that reports selection changes and commits, and the manager of an editor's drop-down. Written from its callers in src/.
+// Stand-in for the maker's editors library: a month calendar that keeps the keyboard focus and reports selection changes and commits, and the manager of an editor's drop-down. Written from its callers in src/.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Media;
 
 namespace Infragistics.Controls.Editors
 {
@@ -13,101 +16,240 @@ namespace Infragistics.Controls.Editors
 	}
 
 	/// <summary>
-	/// A calendar that raises <see cref="SelectedDatesChanged"/> when its selection changes and <see cref="SelectionCommitted"/>
-	/// when the user picks a day (a click on it, or Enter or Space in the days view).
+	/// A month calendar that keeps the keyboard focus itself. While it has the focus the arrow keys, Page Up and Page Down move
+	/// its selected day (its month in the months view); a click on a day, or Enter or Space, picks the selected day and raises
+	/// <see cref="SelectionCommitted"/>. The header's arrows turn the month (the year), a click on its title shows the year's months.
 	/// </summary>
-	public class XamCalendar : Calendar
+	public class XamCalendar : Control
 	{
-		private bool _dayPressed;
+		private readonly Border _root;
+		private readonly TextBlock _title = new TextBlock { HorizontalAlignment = HorizontalAlignment.Center, FontWeight = FontWeights.Bold, IsHitTestVisible = false };
+		private readonly UniformGrid _cells = new UniformGrid();
+		private DateTime _activeDate = DateTime.Today;
+		private DateTime? _selectedDate, _pressedDate;
+		private CalendarMode _mode;
 
 		public XamCalendar()
 		{
 			this.MinCalendarMode = CalendarMode.Month;
-			this.AddHandler(PreviewMouseLeftButtonDownEvent, new MouseButtonEventHandler(this.OnDayMouseDown), true);
-			this.AddHandler(MouseLeftButtonUpEvent, new MouseButtonEventHandler(this.OnDayMouseUp), true);
+
+			// the header: the arrows (tagged with the step they turn by) and the title (tagged with the view it opens)
+			DockPanel header = new DockPanel { Margin = new Thickness(0, 0, 0, 4) };
+			header.Children.Add(CreateCell("\u25C0", -1, false, false, false));
+			header.Children.Add(CreateCell("\u25B6", 1, false, false, false));
+			header.Children.Add(new Border { Background = Brushes.Transparent, Tag = CalendarMode.Year, Child = _title });
+			DockPanel.SetDock(header.Children[1], Dock.Right);
+			DockPanel.SetDock(header, Dock.Top);
+
+			DockPanel panel = new DockPanel();
+			panel.Children.Add(header);
+			panel.Children.Add(_cells);
+			_root = new Border { Background = Brushes.White, BorderBrush = Brushes.DarkGray, BorderThickness = new Thickness(1), Padding = new Thickness(4), Child = panel };
+			this.AddVisualChild(_root);
+			this.Refresh();
 		}
 
-		public new event EventHandler<SelectedDatesChangedEventArgs> SelectedDatesChanged;
+		public event EventHandler<SelectedDatesChangedEventArgs> SelectedDatesChanged;
 
 		public event EventHandler SelectionCommitted;
 
-		/// <summary>The date whose month is shown.</summary>
+		/// <summary>The day (in the months view, the month) that the keyboard is on; its month (year) is shown.</summary>
 		public DateTime? ActiveDate
 		{
-			get { return this.DisplayDate; }
+			get { return _activeDate; }
 			set
 			{
 				if (value.HasValue)
-					this.DisplayDate = value.Value;
+				{
+					_activeDate = value.Value.Date;
+					this.Refresh();
+				}
 			}
 		}
 
+		/// <summary>The view shown: the days of a month, or the months of a year for any less detailed mode.</summary>
 		public CalendarMode CurrentMode
 		{
-			get { return this.DisplayMode; }
-			set { this.DisplayMode = value; }
+			get { return _mode; }
+			set
+			{
+				_mode = value < this.MinCalendarMode ? this.MinCalendarMode : value;
+				this.Refresh();
+			}
 		}
 
 		/// <summary>The most detailed view that the calendar may show (days, months or years).</summary>
 		public CalendarMode MinCalendarMode { get; set; }
 
-		public void BringDateIntoView(DateTime date)
+		public DateTime? SelectedDate
 		{
-			this.DisplayDate = date;
+			get { return _selectedDate; }
+			set
+			{
+				if (value == _selectedDate)
+					return;
+
+				_selectedDate = value;
+				this.Refresh();
+
+				EventHandler<SelectedDatesChangedEventArgs> handler = this.SelectedDatesChanged;
+				if (handler != null)
+					handler(this, new SelectedDatesChangedEventArgs());
+			}
 		}
 
-		protected override void OnDisplayModeChanged(CalendarModeChangedEventArgs e)
+		public IList<DateTime> SelectedDates
 		{
-			base.OnDisplayModeChanged(e);
+			get { return _selectedDate.HasValue ? new[] { _selectedDate.Value } : new DateTime[0]; }
+		}
 
-			if (this.DisplayMode < this.MinCalendarMode)
-				this.DisplayMode = this.MinCalendarMode;
+		protected override int VisualChildrenCount
+		{
+			get { return 1; }
+		}
+
+		public void BringDateIntoView(DateTime date)
+		{
+			this.ActiveDate = date;
+		}
+
+		protected override Visual GetVisualChild(int index)
+		{
+			return _root;
 		}
 
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
 			base.OnKeyDown(e);
 
-			if ((e.Key == Key.Enter || e.Key == Key.Space) && this.DisplayMode == CalendarMode.Month)
-				this.RaiseSelectionCommitted();
+			bool months = _mode != CalendarMode.Month;
+			switch (e.Key)
+			{
+				case Key.Left: this.MoveTo(months ? _activeDate.AddMonths(-1) : _activeDate.AddDays(-1)); break;
+				case Key.Right: this.MoveTo(months ? _activeDate.AddMonths(1) : _activeDate.AddDays(1)); break;
+				case Key.Up: this.MoveTo(months ? _activeDate.AddMonths(-4) : _activeDate.AddDays(-7)); break;
+				case Key.Down: this.MoveTo(months ? _activeDate.AddMonths(4) : _activeDate.AddDays(7)); break;
+				case Key.PageUp: this.MoveTo(months ? _activeDate.AddYears(-1) : _activeDate.AddMonths(-1)); break;
+				case Key.PageDown: this.MoveTo(months ? _activeDate.AddYears(1) : _activeDate.AddMonths(1)); break;
+				case Key.Enter:
+				case Key.Space:
+					this.Pick(_activeDate);
+
+					// a committed day's Enter goes on to the editor and the grid
+					if (e.Key == Key.Enter && !months)
+						return;
+					break;
+				default:
+					return;
+			}
+
+			e.Handled = true;
 		}
 
-		protected override void OnSelectedDatesChanged(SelectionChangedEventArgs e)
+		// a press on a cell and the release on the same cell pick it (a day is picked on the release)
+		protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
 		{
-			base.OnSelectedDatesChanged(e);
+			base.OnMouseLeftButtonDown(e);
+			this.Focus();
 
-			EventHandler<SelectedDatesChangedEventArgs> handler = this.SelectedDatesChanged;
-			if (handler != null)
-				handler(this, new SelectedDatesChangedEventArgs());
+			object tag = e.OriginalSource is FrameworkElement ? ((FrameworkElement)e.OriginalSource).Tag : null;
+			_pressedDate = null;
+
+			if (tag is int)
+				this.ActiveDate = _mode != CalendarMode.Month ? _activeDate.AddYears((int)tag) : _activeDate.AddMonths((int)tag);
+			else if (tag is CalendarMode)
+				this.CurrentMode = (CalendarMode)tag;
+			else if (tag is DateTime && _mode != CalendarMode.Month)
+				this.Pick((DateTime)tag);
+			else if (tag is DateTime)
+				_pressedDate = (DateTime)tag;
+
+			e.Handled = true;
 		}
 
-		// a press on a day button followed by the release (which the calendar's own capture may route elsewhere) picks the day
-		private void OnDayMouseDown(object sender, MouseButtonEventArgs e)
+		protected override void OnMouseLeftButtonUp(MouseButtonEventArgs e)
 		{
-			_dayPressed = false;
-			for (DependencyObject d = e.OriginalSource as DependencyObject; d != null && d != this && !_dayPressed; d = System.Windows.Media.VisualTreeHelper.GetParent(d))
-				_dayPressed = d is CalendarDayButton;
+			base.OnMouseLeftButtonUp(e);
+
+			FrameworkElement cell = e.OriginalSource as FrameworkElement;
+			DateTime? pressed = _pressedDate;
+			_pressedDate = null;
+
+			if (pressed.HasValue && cell != null && Equals(cell.Tag, pressed.Value))
+				this.Pick(pressed.Value);
 		}
 
-		private void OnDayMouseUp(object sender, MouseButtonEventArgs e)
+		private static Border CreateCell(string text, object tag, bool selected, bool active, bool dimmed)
 		{
-			if (!_dayPressed)
+			return new Border
+			{
+				Tag = tag,
+				Background = selected ? Brushes.LightSkyBlue : Brushes.Transparent,
+				BorderBrush = active ? Brushes.Black : Brushes.Transparent,
+				BorderThickness = new Thickness(1),
+				Padding = new Thickness(4, 1, 4, 1),
+				Child = new TextBlock { Text = text, HorizontalAlignment = HorizontalAlignment.Center, Opacity = dimmed ? 0.5 : 1, IsHitTestVisible = false }
+			};
+		}
+
+		// the keyboard's move: the days view selects the day it moves to
+		private void MoveTo(DateTime date)
+		{
+			this.ActiveDate = date;
+
+			if (_mode == CalendarMode.Month)
+				this.SelectedDate = date;
+		}
+
+		// a month picked in the months view opens its days; a day picked is selected and committed
+		private void Pick(DateTime date)
+		{
+			if (_mode != CalendarMode.Month)
+			{
+				_activeDate = date;
+				this.CurrentMode = this.MinCalendarMode;
 				return;
+			}
 
-			_dayPressed = false;
+			this.MoveTo(date);
 
-			// the calendar keeps the mouse after a click on a day; let go so the next click elsewhere is not lost
-			if (Mouse.Captured is CalendarItem)
-				Mouse.Capture(null);
-
-			this.RaiseSelectionCommitted();
-		}
-
-		private void RaiseSelectionCommitted()
-		{
 			EventHandler handler = this.SelectionCommitted;
 			if (handler != null)
 				handler(this, EventArgs.Empty);
+		}
+
+		private void Refresh()
+		{
+			DateTimeFormatInfo format = CultureInfo.CurrentCulture.DateTimeFormat;
+			bool months = _mode != CalendarMode.Month;
+
+			_cells.Children.Clear();
+			_cells.Columns = months ? 4 : 7;
+			_title.Text = months ? _activeDate.Year.ToString(CultureInfo.CurrentCulture) : _activeDate.ToString(format.YearMonthPattern, CultureInfo.CurrentCulture);
+
+			if (months)
+			{
+				for (int month = 1; month <= 12; month++)
+				{
+					DateTime date = new DateTime(_activeDate.Year, month, 1);
+					bool selected = _selectedDate.HasValue && _selectedDate.Value.Year == date.Year && _selectedDate.Value.Month == month;
+					_cells.Children.Add(CreateCell(format.AbbreviatedMonthNames[month - 1], date, selected, month == _activeDate.Month, false));
+				}
+
+				return;
+			}
+
+			int firstDay = (int)format.FirstDayOfWeek;
+			for (int i = 0; i < 7; i++)
+				_cells.Children.Add(CreateCell(format.ShortestDayNames[(firstDay + i) % 7], null, false, false, true));
+
+			DateTime first = new DateTime(_activeDate.Year, _activeDate.Month, 1);
+			first = first.AddDays(-(((int)first.DayOfWeek - firstDay + 7) % 7));
+			for (int i = 0; i < 42; i++)
+			{
+				DateTime day = first.AddDays(i);
+				_cells.Children.Add(CreateCell(day.Day.ToString(CultureInfo.CurrentCulture), day, day == _selectedDate, day == _activeDate, day.Month != _activeDate.Month));
+			}
 		}
 	}
 

@@ -69,7 +69,7 @@ namespace Infragistics.Controls.Grids
 
 		public string HeaderText { get { return _headerText; } set { this.SetField(ref _headerText, value); } }
 
-		/// <summary>While true, removing the column from its layout keeps its selection and cells.</summary>
+		/// <summary>While true, removing the column from its layout keeps its layout (and so its grid) until it is added back, and its selection and cells.</summary>
 		public bool IsMoving { get; set; }
 
 		public string Key { get { return _key; } set { this.SetField(ref _key, value); } }
@@ -302,7 +302,8 @@ namespace Infragistics.Controls.Grids
 
 		protected override void RemoveItem(int index)
 		{
-			this[index].ColumnLayout = null;
+			if (!this[index].IsMoving)
+				this[index].ColumnLayout = null;
 			base.RemoveItem(index);
 		}
 

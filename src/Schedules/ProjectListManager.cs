@@ -84,7 +84,7 @@ namespace Infragistics.Controls.Schedules
 		/// <param name="error"></param>
 		protected override void OnError(DataErrorInfo error)
 		{
-			if (ErrorSeverity.BlockingError == error.Severity)
+			if (ErrorSeverity.BlockingError <= error.Severity)
 			{
 				if (_blockingErrors == null)
 					_blockingErrors = new List<DataErrorInfo>();

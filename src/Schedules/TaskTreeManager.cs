@@ -398,10 +398,17 @@ namespace Infragistics.Controls.Schedules
         {
             var childTaskIds = this.GetChildTasksIds(task);
 
-            var childTasks = GetTasksWithIds(childTaskIds);
+            var childTasks = GetTasksWithIds(childTaskIds).ToList();
+            var unlistedTasks = task.HasTasks ? task.Tasks.Except(childTasks).ToList() : null;
             task.Tasks.Clear();
 
+            // a listed task moves here from its parent; one no longer listed goes to the root
+            foreach (var childTask in childTasks.Where(ii => null != ii.Parent))
+                childTask.Parent.Tasks.Remove(childTask);
+
             ProjectUtilities.AddRange(task.Tasks, childTasks);
+            if (null != unlistedTasks)
+                ProjectUtilities.AddRange(_root.Tasks, unlistedTasks);
         }
 
         private void PopulateChildTasks()
@@ -421,6 +428,8 @@ namespace Infragistics.Controls.Schedules
             string preds = task.GetStoragePropValue<string>(StorageProp.PredecessorIDsKey);
             var predAndLags = !string.IsNullOrEmpty(preds) ? _listParser.ParseList(preds, true) : null;
 
+            var listed = new List<ProjectTaskDependency>();
+
             if (predAndLags != null)
             {
                 for (int i = 0, count = predAndLags.Count; i < count; i++)
@@ -428,8 +437,22 @@ namespace Infragistics.Controls.Schedules
                     string predAndLag = predAndLags[i];
                     var predItem = ProjectTaskDependency.Parse(predAndLag, task, true, _culture, 48 * 10, 8 * 300, 20, ProjectDurationFormat.Days, id => _taskIndex.GetAnyMatchingItem(id));
                     if (predItem != null)
-                        task.Predecessors.Add(predItem);
+                        listed.Add(predItem);
                 }
+            }
+
+            // the task's predecessors become the listed ones: those no longer listed go, those it holds are not added again
+            var held = task.GetDependenciesIfAllocated(true);
+            if (held != null)
+            {
+                foreach (var predItem in held.Where(p => !listed.Contains(p)).ToList())
+                    held.Remove(predItem);
+            }
+
+            foreach (var predItem in listed)
+            {
+                if (held == null || !held.Contains(predItem))
+                    task.Predecessors.Add(predItem);
             }
         }
 
@@ -450,6 +473,8 @@ namespace Infragistics.Controls.Schedules
             var resources = task.GetStoragePropValue<string>(StorageProp.ResourceIDsKey);
             var resIdsAndQtys = !string.IsNullOrEmpty(resources) ? _listParser.ParseList(resources, true) : null;
 
+            var listed = new List<ProjectTaskResource>();
+
             if (resIdsAndQtys != null)
             {
                 for (int i = 0, count = resIdsAndQtys.Count; i < count; i++)
@@ -458,9 +483,23 @@ namespace Infragistics.Controls.Schedules
                     var res = ProjectTaskResource.Parse(resIdAndQty, _culture);
                     if (res != null)
                     {
-                        task.Resources.Add(res);
+                        listed.Add(res);
                     }
                 }
+            }
+
+            // the task's resources become the listed ones: those no longer listed go, those it holds are not added again
+            Func<ProjectTaskResource, ProjectTaskResource, bool> same = (a, b) => a.ResourceId == b.ResourceId && a.Units == b.Units;
+            if (task.HasResources)
+            {
+                foreach (var res in task.Resources.Where(r => !listed.Any(l => same(l, r))).ToList())
+                    task.Resources.Remove(res);
+            }
+
+            foreach (var res in listed)
+            {
+                if (!task.HasResources || !task.Resources.Any(r => same(r, res)))
+                    task.Resources.Add(res);
             }
         }
 
@@ -478,6 +517,13 @@ namespace Infragistics.Controls.Schedules
 
         internal void ProcessDataSourceIdsPropChange(ProjectTask task, int prop)
         {
+            // the data item's child ids changed (also when written here): read them again
+            if (StorageProp.ChildTaskIDsKey == prop)
+            {
+                _childTaskIds.Remove(task);
+                this.GetChildTasksIds(task);
+            }
+
             if (_inPopulateTree)
             {
                 return;
@@ -486,6 +532,7 @@ namespace Infragistics.Controls.Schedules
             {
                 return;
             }
+            _project.BeginLoadData(); // as in PopulateTree: a task moved between parents keeps its links
 
             _inPopulateTree = true;
             try
@@ -506,6 +553,7 @@ namespace Infragistics.Controls.Schedules
             finally
             {
                 _inPopulateTree = false;
+                _project.EndLoadData();
             }
         }
 
@@ -798,6 +846,7 @@ namespace Infragistics.Controls.Schedules
             try
             {
                 this.ClearTasks(_root);
+                _childTaskIds.Clear(); // read each task's current child ids
                 if (!_isRootFromDataSource && null != _root)
                 {
                     _root.RemoveListener(this);

@@ -7,8 +7,9 @@ using System.Collections.Specialized;
 namespace Infragistics.Collections
 {
 	/// <summary>
-	/// Holds the view item (made by an <see cref="IViewItemFactory{T}"/>) for each data item of a source list. A change of the
-	/// source makes the list dirty: its listeners are told ("IsDirty", then a Reset) and the items are built again when next read.
+	/// Holds the view item (made by an <see cref="IViewItemFactory{T}"/>) for each data item of a source list. One added or removed
+	/// data item adds or removes its view item (an Add or Remove for the listeners); any other change of the source makes the list
+	/// dirty: its listeners are told ("IsDirty", then a Reset) and the items are built again when next read.
 	/// </summary>
 	public class ViewList<T> : ReadOnlyListBase<T>, ISupportPropertyChangeNotifications, IPropertyChangeListener
 		where T : class
@@ -95,9 +96,47 @@ namespace Infragistics.Collections
 			return ((IEnumerable<T>)_items.ToArray()).GetEnumerator();
 		}
 
-		private void OnSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+		/// <summary>
+		/// Follows a change of the data items (<paramref name="sender"/>; its list manager passes on the changes of a list set later):
+		/// the view item of one added or removed data item is added or removed at the same index and the listeners are told so;
+		/// any other change, or one of a list the items are not built from, makes the list dirty.
+		/// </summary>
+		internal void OnSourceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
-			this.MarkDirty();
+			bool add = e.Action == NotifyCollectionChangedAction.Add;
+			IList changed = add ? e.NewItems : e.OldItems;
+			int index = add ? e.NewStartingIndex : e.OldStartingIndex;
+			var dataItems = sender as IList;
+
+			if (_isDirty || (!add && e.Action != NotifyCollectionChangedAction.Remove) || changed == null || changed.Count != 1 || index < 0
+				|| dataItems == null || dataItems.Count != _items.Count + (add ? 1 : -1)
+				|| sender != (_preverifyCallback != null ? _preverifyCallback(this) : _source))
+			{
+				this.MarkDirty();
+				return;
+			}
+
+			T item = add ? _itemFactory.CreateViewItem(changed[0]) : _items[index];
+
+			if (item == null)
+			{
+				this.MarkDirty();
+				return;
+			}
+
+			if (add)
+				_items.Insert(index, item);
+			else
+				_items.RemoveAt(index);
+
+			var notifier = _hookIntoItems ? item as ISupportPropertyChangeNotifications : null;
+
+			if (notifier != null && add)
+				notifier.AddListener(this, true);
+			else if (notifier != null)
+				notifier.RemoveListener(this);
+
+			_listeners.OnCollectionChanged(this, new NotifyCollectionChangedEventArgs(e.Action, item, index));
 		}
 
 		/// <summary>Makes the list build its items again when next read (for its list manager, when the way to read the data items changed).</summary>

@@ -248,6 +248,8 @@ namespace Infragistics
 			_accessorsDirty = false;
 			this.VerifyFieldValueAccessors();
 			this.OnPropertyChanged("FieldValueAccessors");
+			// the mapping errors (and the required mappings) change with the accessors: the listeners collect the errors again
+			this.NotifyListeners(this, "InvalidateErrors", null);
 		}
 
 		/// <summary>Resolves the data item property of each mappable property.</summary>
@@ -278,7 +280,7 @@ namespace Infragistics
 				if (property != null)
 					_accessors[kv.Key] = new DataFieldAccessor(property, !string.IsNullOrEmpty(explicitName));
 				else if (!string.IsNullOrEmpty(explicitName))
-					this.OnError(new DataErrorInfo(string.Format("The data items have no property '{0}' for the mapping of '{1}'.", explicitName, key)) { Context = this });
+					this.OnError(new DataErrorInfo(string.Format("The data items have no property '{0}' for the mapping of '{1}'.", explicitName, key)) { Context = this, Severity = ErrorSeverity.BlockingError });
 			}
 		}
 
@@ -761,7 +763,7 @@ namespace Infragistics
 		{
 			// the items watch the list they were made with; they are told of the changes of a list set later here
 			if (_items != null && _items.SourceItems != this.List)
-				_items.MarkDirty();
+				_items.OnSourceCollectionChanged(this.List, e);
 		}
 
 		#endregion // Overridables

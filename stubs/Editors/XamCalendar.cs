@@ -17,27 +17,26 @@ namespace Infragistics.Controls.Editors
 
 	/// <summary>
 	/// A month calendar that keeps the keyboard focus itself. While it has the focus the arrow keys, Page Up and Page Down move
-	/// its selected day (its month in the months view); a click on a day, or Enter or Space, picks the selected day and raises
-	/// <see cref="SelectionCommitted"/>. The header's arrows turn the month (the year), a click on its title shows the year's months.
+	/// its selected day; a click on a day, or Enter or Space, picks the selected day and raises <see cref="SelectionCommitted"/>.
+	/// The header's arrows turn the month.
 	/// </summary>
 	public class XamCalendar : Control
 	{
 		private readonly Border _root;
 		private readonly TextBlock _title = new TextBlock { HorizontalAlignment = HorizontalAlignment.Center, FontWeight = FontWeights.Bold, IsHitTestVisible = false };
-		private readonly UniformGrid _cells = new UniformGrid();
+		private readonly UniformGrid _cells = new UniformGrid { Columns = 7 };
 		private DateTime _activeDate = DateTime.Today;
 		private DateTime? _selectedDate, _pressedDate;
-		private CalendarMode _mode;
 
 		public XamCalendar()
 		{
 			this.MinCalendarMode = CalendarMode.Month;
 
-			// the header: the arrows (tagged with the step they turn by) and the title (tagged with the view it opens)
+			// the header: the arrows (tagged with the months they turn by) and the title
 			DockPanel header = new DockPanel { Margin = new Thickness(0, 0, 0, 4) };
 			header.Children.Add(CreateCell("\u25C0", -1, false, false, false));
 			header.Children.Add(CreateCell("\u25B6", 1, false, false, false));
-			header.Children.Add(new Border { Background = Brushes.Transparent, Tag = CalendarMode.Year, Child = _title });
+			header.Children.Add(_title);
 			DockPanel.SetDock(header.Children[1], Dock.Right);
 			DockPanel.SetDock(header, Dock.Top);
 
@@ -53,7 +52,7 @@ namespace Infragistics.Controls.Editors
 
 		public event EventHandler SelectionCommitted;
 
-		/// <summary>The day (in the months view, the month) that the keyboard is on; its month (year) is shown.</summary>
+		/// <summary>The day that the keyboard is on; its month is shown.</summary>
 		public DateTime? ActiveDate
 		{
 			get { return _activeDate; }
@@ -67,16 +66,8 @@ namespace Infragistics.Controls.Editors
 			}
 		}
 
-		/// <summary>The view shown: the days of a month, or the months of a year for any less detailed mode.</summary>
-		public CalendarMode CurrentMode
-		{
-			get { return _mode; }
-			set
-			{
-				_mode = value < this.MinCalendarMode ? this.MinCalendarMode : value;
-				this.Refresh();
-			}
-		}
+		/// <summary>The view shown (the days of a month).</summary>
+		public CalendarMode CurrentMode { get; set; }
 
 		/// <summary>The most detailed view that the calendar may show (days, months or years).</summary>
 		public CalendarMode MinCalendarMode { get; set; }
@@ -122,21 +113,20 @@ namespace Infragistics.Controls.Editors
 		{
 			base.OnKeyDown(e);
 
-			bool months = _mode != CalendarMode.Month;
 			switch (e.Key)
 			{
-				case Key.Left: this.MoveTo(months ? _activeDate.AddMonths(-1) : _activeDate.AddDays(-1)); break;
-				case Key.Right: this.MoveTo(months ? _activeDate.AddMonths(1) : _activeDate.AddDays(1)); break;
-				case Key.Up: this.MoveTo(months ? _activeDate.AddMonths(-4) : _activeDate.AddDays(-7)); break;
-				case Key.Down: this.MoveTo(months ? _activeDate.AddMonths(4) : _activeDate.AddDays(7)); break;
-				case Key.PageUp: this.MoveTo(months ? _activeDate.AddYears(-1) : _activeDate.AddMonths(-1)); break;
-				case Key.PageDown: this.MoveTo(months ? _activeDate.AddYears(1) : _activeDate.AddMonths(1)); break;
+				case Key.Left: this.MoveTo(_activeDate.AddDays(-1)); break;
+				case Key.Right: this.MoveTo(_activeDate.AddDays(1)); break;
+				case Key.Up: this.MoveTo(_activeDate.AddDays(-7)); break;
+				case Key.Down: this.MoveTo(_activeDate.AddDays(7)); break;
+				case Key.PageUp: this.MoveTo(_activeDate.AddMonths(-1)); break;
+				case Key.PageDown: this.MoveTo(_activeDate.AddMonths(1)); break;
 				case Key.Enter:
 				case Key.Space:
 					this.Pick(_activeDate);
 
 					// a committed day's Enter goes on to the editor and the grid
-					if (e.Key == Key.Enter && !months)
+					if (e.Key == Key.Enter)
 						return;
 					break;
 				default:
@@ -156,11 +146,7 @@ namespace Infragistics.Controls.Editors
 			_pressedDate = null;
 
 			if (tag is int)
-				this.ActiveDate = _mode != CalendarMode.Month ? _activeDate.AddYears((int)tag) : _activeDate.AddMonths((int)tag);
-			else if (tag is CalendarMode)
-				this.CurrentMode = (CalendarMode)tag;
-			else if (tag is DateTime && _mode != CalendarMode.Month)
-				this.Pick((DateTime)tag);
+				this.ActiveDate = _activeDate.AddMonths((int)tag);
 			else if (tag is DateTime)
 				_pressedDate = (DateTime)tag;
 
@@ -192,25 +178,16 @@ namespace Infragistics.Controls.Editors
 			};
 		}
 
-		// the keyboard's move: the days view selects the day it moves to
+		// the keyboard's move selects the day it moves to
 		private void MoveTo(DateTime date)
 		{
 			this.ActiveDate = date;
-
-			if (_mode == CalendarMode.Month)
-				this.SelectedDate = date;
+			this.SelectedDate = date;
 		}
 
-		// a month picked in the months view opens its days; a day picked is selected and committed
+		// a day picked is selected and committed
 		private void Pick(DateTime date)
 		{
-			if (_mode != CalendarMode.Month)
-			{
-				_activeDate = date;
-				this.CurrentMode = this.MinCalendarMode;
-				return;
-			}
-
 			this.MoveTo(date);
 
 			EventHandler handler = this.SelectionCommitted;
@@ -221,23 +198,9 @@ namespace Infragistics.Controls.Editors
 		private void Refresh()
 		{
 			DateTimeFormatInfo format = CultureInfo.CurrentCulture.DateTimeFormat;
-			bool months = _mode != CalendarMode.Month;
 
 			_cells.Children.Clear();
-			_cells.Columns = months ? 4 : 7;
-			_title.Text = months ? _activeDate.Year.ToString(CultureInfo.CurrentCulture) : _activeDate.ToString(format.YearMonthPattern, CultureInfo.CurrentCulture);
-
-			if (months)
-			{
-				for (int month = 1; month <= 12; month++)
-				{
-					DateTime date = new DateTime(_activeDate.Year, month, 1);
-					bool selected = _selectedDate.HasValue && _selectedDate.Value.Year == date.Year && _selectedDate.Value.Month == month;
-					_cells.Children.Add(CreateCell(format.AbbreviatedMonthNames[month - 1], date, selected, month == _activeDate.Month, false));
-				}
-
-				return;
-			}
+			_title.Text = _activeDate.ToString(format.YearMonthPattern, CultureInfo.CurrentCulture);
 
 			int firstDay = (int)format.FirstDayOfWeek;
 			for (int i = 0; i < 7; i++)

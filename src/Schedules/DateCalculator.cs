@@ -15,9 +15,11 @@ namespace Infragistics.Controls.Schedules
 	/// says that the date and the result are the two ends of one span (a task's start and finish): the result of
 	/// Add is then a finish and the result of Subtract a start, which stay next to the working time consumed.
 	/// Otherwise the result is a date on the other side of a gap (Add gives a start, Subtract a finish) and is
-	/// moved across non-working time to the next working period in the direction of travel. A zero duration
-	/// resolves the date to working time the same way. Whether the date is a fixed one (a constraint or a manual
-	/// value) does not change the arithmetic.
+	/// placed in working time: working time is consumed in the direction of travel, and the end of an elapsed
+	/// duration (wall-clock time, of either sign) is moved forward to working time for a start, back for a finish.
+	/// A zero duration resolves the date to working time the same way. The dates of an elapsed task (the project's
+	/// duration format when there is no task) may lie in non-working time, so an elapsed duration is not moved for
+	/// them. Whether the date is a fixed one (a constraint or a manual value) does not change the arithmetic.
 	/// </remarks>
 	internal class DateCalculator
 	{
@@ -60,11 +62,11 @@ namespace Infragistics.Controls.Schedules
 
 			TimeSpan span = duration.Value.Duration;
 
+			if (duration.Value.Format.IsElapsed())
+				return isSpan || this.IsElapsed(task) ? AddTicks(date.Value, span.Ticks) : this.SnapForward(AddTicks(date.Value, span.Ticks));
+
 			if (span < TimeSpan.Zero)
 				return this.Subtract(date, new ProjectDuration(span.Negate(), duration.Value.Format, duration.Value.IsEstimated), task, !isSpan, isFixedDate);
-
-			if (duration.Value.Format.IsElapsed())
-				return isSpan ? AddTicks(date.Value, span.Ticks) : this.SnapForward(AddTicks(date.Value, span.Ticks));
 
 			return this.Move(date.Value, span.Ticks, true, isSpan);
 		}
@@ -88,11 +90,11 @@ namespace Infragistics.Controls.Schedules
 
 			TimeSpan span = duration.Value.Duration;
 
+			if (duration.Value.Format.IsElapsed())
+				return isSpan || this.IsElapsed(task) ? AddTicks(date.Value, -span.Ticks) : this.SnapBackward(AddTicks(date.Value, -span.Ticks));
+
 			if (span < TimeSpan.Zero)
 				return this.Add(date, new ProjectDuration(span.Negate(), duration.Value.Format, duration.Value.IsEstimated), task, !isSpan, isFixedDate);
-
-			if (duration.Value.Format.IsElapsed())
-				return isSpan ? AddTicks(date.Value, -span.Ticks) : this.SnapBackward(AddTicks(date.Value, -span.Ticks));
 
 			return this.Move(date.Value, span.Ticks, false, !isSpan);
 		}
@@ -266,6 +268,16 @@ namespace Infragistics.Controls.Schedules
 		}
 
 		#endregion //GetWorkingTimeBetween
+
+		#region IsElapsed
+
+		// whether the task (the project when there is none) has an elapsed duration format
+		private bool IsElapsed(IProjectTask task)
+		{
+			return (task != null ? task.DurationFormat : _project.SettingsResolved.DurationFormat).IsElapsed();
+		}
+
+		#endregion //IsElapsed
 
 		#region IsWithinPeriod
 

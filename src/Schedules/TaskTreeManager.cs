@@ -363,15 +363,29 @@ namespace Infragistics.Controls.Schedules
             switch (args.Action)
             {
                 case NotifyCollectionChangedAction.Add: // populate tree based on add
-                    foreach (ProjectTask newTask in args.NewItems)
-                    {
-                        this.AddNewTask(newTask);
-                    }
-                    break;
                 case NotifyCollectionChangedAction.Remove:  // populate tree based on remove.
-                    foreach (ProjectTask oldTask in args.OldItems)
+                    _project.BeginLoadData(); // as in PopulateTree: tasks placed or moved keep their links
+                    _inPopulateTree = true;
+                    try
                     {
-                        this.RemoveTaskFromTree(oldTask);
+                        foreach (ProjectTask oldTask in args.OldItems ?? g_EmptyList)
+                        {
+                            this.RemoveTaskFromTree(oldTask);
+                        }
+                        foreach (ProjectTask newTask in args.NewItems ?? g_EmptyList)
+                        {
+                            // what PopulateTree reads for the task: its place, resources, listed subtasks and predecessors
+                            this.AddNewTask(newTask);
+                            this.PopulateResources(newTask);
+                            this.PopulateChildTasks(newTask);
+                            this.PopulatePredecessors(newTask);
+                            _project.AddPendingRemoveLinks(newTask); // links it holds to tasks outside the project go at the load's end
+                        }
+                    }
+                    finally
+                    {
+                        _inPopulateTree = false;
+                        _project.EndLoadData();
                     }
                     break;
                 case NotifyCollectionChangedAction.Replace:
@@ -563,11 +577,19 @@ namespace Infragistics.Controls.Schedules
 
         private void RemoveTaskFromTree(ProjectTask task)
         {
+            _childTaskIds.Remove(task); // its child ids place no other task
             var parent = task.Parent;
             if (null != parent)
             {
                 var parentTasks = parent.Tasks;
                 parentTasks.Remove(task);
+            }
+
+            // the subtasks whose items the application keeps stay in the project, where a rebuild puts them
+            foreach (var childTask in task.HasTasks ? task.Tasks.Where(IsTaskInItemsSource).ToList() : new List<ProjectTask>())
+            {
+                task.Tasks.Remove(childTask);
+                this.AddNewTask(childTask);
             }
         }
 

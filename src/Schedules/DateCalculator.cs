@@ -15,8 +15,8 @@ namespace Infragistics.Controls.Schedules
 	/// says that the date and the result are the two ends of one span (a task's start and finish): the result of
 	/// Add is then a finish and the result of Subtract a start, which stay next to the working time consumed.
 	/// Otherwise the result is a date on the other side of a gap (Add gives a start, Subtract a finish) and is
-	/// placed in working time: working time is consumed in the direction of travel, and the end of an elapsed
-	/// duration (wall-clock time, of either sign) is moved forward to working time for a start, back for a finish.
+	/// placed in working time: working time is consumed in the direction of travel. In both cases the end of an
+	/// elapsed duration (wall-clock time, of either sign) is moved forward to working time for a start, back for a finish.
 	/// A zero duration resolves the date to working time the same way. The dates of an elapsed task (the project's
 	/// duration format when there is no task) may lie in non-working time, so an elapsed duration is not moved for
 	/// them. Whether the date is a fixed one (a constraint or a manual value) does not change the arithmetic.
@@ -63,7 +63,10 @@ namespace Infragistics.Controls.Schedules
 			TimeSpan span = duration.Value.Duration;
 
 			if (duration.Value.Format.IsElapsed())
-				return isSpan || this.IsElapsed(task) ? AddTicks(date.Value, span.Ticks) : this.SnapForward(AddTicks(date.Value, span.Ticks));
+			{
+				DateTime end = AddTicks(date.Value, span.Ticks);
+				return this.IsElapsed(task) ? end : isSpan ? this.SnapBackward(end) : this.SnapForward(end);
+			}
 
 			if (span < TimeSpan.Zero)
 				return this.Subtract(date, new ProjectDuration(span.Negate(), duration.Value.Format, duration.Value.IsEstimated), task, !isSpan, isFixedDate);
@@ -91,7 +94,10 @@ namespace Infragistics.Controls.Schedules
 			TimeSpan span = duration.Value.Duration;
 
 			if (duration.Value.Format.IsElapsed())
-				return isSpan || this.IsElapsed(task) ? AddTicks(date.Value, -span.Ticks) : this.SnapBackward(AddTicks(date.Value, -span.Ticks));
+			{
+				DateTime end = AddTicks(date.Value, -span.Ticks);
+				return this.IsElapsed(task) ? end : isSpan ? this.SnapForward(end) : this.SnapBackward(end);
+			}
 
 			if (span < TimeSpan.Zero)
 				return this.Add(date, new ProjectDuration(span.Negate(), duration.Value.Format, duration.Value.IsEstimated), task, !isSpan, isFixedDate);

@@ -172,7 +172,7 @@ namespace Infragistics.Controls.Editors.Primitives
 
             if (this.SpinToNearestSmallChange && currentValue % change != 0)
             {
-                newValue = currentValue - (currentValue % change);
+                newValue = Math.Floor(currentValue / change) * change;
 
                 if (up)
                     newValue += change;

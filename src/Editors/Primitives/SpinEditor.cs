@@ -820,6 +820,7 @@ namespace Infragistics.Controls.Editors.Primitives
 				canSpinUp = this.CompareValues(max, value) > 0;
 				canSpinDown = this.CompareValues(min, value) < 0;
 
+				if (this.CompareValues(max, value) < 0 || this.CompareValues(min, value) > 0)
 				switch (this.NullSpinBehavior)
 				{
 					case SpinEditorNullSpinBehavior.DisableSpin:

@@ -562,7 +562,7 @@ namespace Infragistics.Controls.Editors.Primitives
 			// ScrollViewer from also scrolling.
 			if (!e.Handled && this.IsMouseWheelSpinningEnabled && e.Delta != 0)
 			{
-				this.Spin(e.Delta > 0);
+				this.SpinImpl(e.Delta > 0, true);
 				e.Handled = true;
 			}
 
@@ -617,8 +617,8 @@ namespace Infragistics.Controls.Editors.Primitives
 		/// </param>
 		public void Spin(bool up)
 		{
-			// Passes honorReadOnly false, so spins started from code or the mouse wheel also run
-			// when IsReadOnly is true. The commands and arrow keys pass true.
+			// Passes honorReadOnly false, so spins started from code also run when IsReadOnly is
+			// true. The commands, arrow keys and mouse wheel pass true.
 			this.SpinImpl(up, false);
 		}
 		#endregion //Public
@@ -773,7 +773,7 @@ namespace Infragistics.Controls.Editors.Primitives
 		#region SpinImpl
 
 		/// <summary>
-		/// honorReadOnly is true for the commands and the arrow keys and false for the public Spin.
+		/// honorReadOnly is true for the commands, the arrow keys and the mouse wheel and false for the public Spin.
 		/// </summary>
 		private void SpinImpl(bool up, bool honorReadOnly)
 		{

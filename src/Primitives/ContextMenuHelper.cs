@@ -132,9 +132,9 @@ namespace Infragistics.Controls.Primitives
                             {
                                 XamContextMenu menu = o as XamContextMenu;
                                 _menuPendingCleanUp = null;
-                                // The retired menu keeps the owner as its command target before
+                                // The retired menu's command target is cleared before
                                 // the derived-class cleanup hook sees it.
-                                Infragistics.Controls.Commanding.SetCommandTarget(menu, _owner);
+                                Infragistics.Controls.Commanding.SetCommandTarget(menu, null);
                                 CleanOldContextMenu(menu);
                                 // Placement values from this display are cleared so a later
                                 // display that does not set them starts from the defaults.

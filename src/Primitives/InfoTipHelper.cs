@@ -64,6 +64,14 @@ namespace Infragistics.Controls.Primitives
 				if ( value != _isHitTestVisible )
 				{
 					_isHitTestVisible = value;
+
+					if ( null != _popup )
+					{
+						_popup.IsHitTestVisible = value;
+
+						if ( null != _popup.Child )
+							_popup.Child.IsHitTestVisible = value;
+					}
 				} 
 			}
 		}
@@ -155,6 +163,9 @@ namespace Infragistics.Controls.Primitives
 				}
 
 				_popup.Child = child;
+
+				_popup.IsHitTestVisible = _isHitTestVisible;
+				child.IsHitTestVisible = _isHitTestVisible;
 			}
 
 			_popup.IsOpen = true;

@@ -110,6 +110,7 @@ namespace Infragistics.Controls.Primitives
                 if (helper.Source == element)
                 {
                     _templateItems.RemoveAt(i);
+                    helper.Release();
 
                     if (this._measurePanel != null)
                     {

@@ -48,7 +48,7 @@ namespace Infragistics.Controls.Primitives
 
 			bool allSortPrioritiesLost;
 			PositionSorter.Sort(items, out allSortPrioritiesLost, new DefaultMeasureComparer(defaultOrder));
-			if (!allSortPrioritiesLost)
+			if (allSortPrioritiesLost)
 			{
 				items = defaultOrder;
 			}

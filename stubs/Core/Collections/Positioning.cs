@@ -17,9 +17,9 @@ namespace Infragistics.Controls.Primitives
 		/// <summary>
 		/// Orders <paramref name="items"/> in place so that each comes after the items it names in After (or that name it
 		/// in Before), taking the items in the comparer's order (else the list's) whenever several may come next; a cycle is
-		/// broken at the first item left. <paramref name="orderChanged"/> is set when the result differs from the original order.
+		/// broken at the first item left. <paramref name="allSortPrioritiesLost"/> is set when a cycle had to be broken.
 		/// </summary>
-		public static void Sort<T>(IList<T> items, out bool orderChanged, IComparer<T> comparer) where T : ISupportPositioning
+		public static void Sort<T>(IList<T> items, out bool allSortPrioritiesLost, IComparer<T> comparer) where T : ISupportPositioning
 		{
 			var original = items.ToList();
 			var pending = original.ToList();
@@ -43,24 +43,21 @@ namespace Infragistics.Controls.Primitives
 
 			var placed = new HashSet<object>();
 			var result = new List<T>();
+			allSortPrioritiesLost = false;
 
 			while (pending.Count > 0)
 			{
 				int index = pending.FindIndex(i => predecessors[i].All(p => p == (object)i || placed.Contains(p)));
 				T next = pending[index < 0 ? 0 : index];
+				allSortPrioritiesLost |= index < 0;
 
 				pending.Remove(next);
 				placed.Add(next);
 				result.Add(next);
 			}
 
-			orderChanged = false;
-
 			for (int i = 0; i < result.Count; i++)
-			{
-				orderChanged |= !ReferenceEquals(items[i], result[i]);
 				items[i] = result[i];
-			}
 		}
 	}
 }

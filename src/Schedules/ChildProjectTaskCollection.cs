@@ -338,6 +338,8 @@ namespace Infragistics.Controls.Schedules
 
 		protected override void SetItem( int index, ProjectTask item )
 		{
+			this._parent.VerifyCanModify();
+
 			using (ITransaction ttc = this._parent.CreateTransaction(true))
 			{
 				base.SetItem(index, item);
@@ -374,8 +376,8 @@ namespace Infragistics.Controls.Schedules
 				foreach ( ProjectTaskDependency link in links )
 				{
 					ProjectTask linkedTask = predecessors ? link.From : link.To;
-					if ( rootItemBeingAdded == descendant 
-						|| ! rootItemBeingAdded.IsAncestorOf( linkedTask ) )
+					if ( linkedTask.Project != this._parent.Project 
+						&& ! rootItemBeingAdded.IsAncestorOf( linkedTask ) )
 					{
 						throw new InvalidOperationException( Project.GetString( "LE_InvalidLinkWithinAddedTaskToTaskOutsideProject",
 							linkedTask.TaskName, link.Link, predecessors ? "Predecessors" : "Successors", descendant.TaskName  ) );

@@ -17,7 +17,7 @@ namespace Infragistics.Controls.Schedules
 		public int GetHashCode(TCollection obj)
 		{
 			if (obj != null)
-				return obj.Aggregate(0, (h, i) => h ^ i.GetHashCode());
+				return obj.Aggregate(0, (h, i) => h ^ (i == null ? 0 : i.GetHashCode()));
 			return 0;
 		}
 

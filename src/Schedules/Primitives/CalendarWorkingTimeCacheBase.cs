@@ -176,7 +176,7 @@ namespace Infragistics.Controls.Schedules.Primitives
                 return null;
             }
 
-            return GetFallbackWorkingHours(dayOfWeek);
+            return ProjectCalendar.DefaultWorkingTimeRanges;
 
         } 
 

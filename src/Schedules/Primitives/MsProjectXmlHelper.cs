@@ -2264,7 +2264,7 @@ namespace Infragistics.Controls.Schedules.Primitives
                 {
                     _writer.WriteStartElement(WORKING_TIMES);
 
-                    foreach (var timespan in daySettings.WorkingHours)
+                    foreach (var timespan in (IEnumerable<TimeRange>)daySettings.WorkingHours ?? ProjectCalendar.DefaultWorkingTimeRanges)
                     {
                         _writer.WriteStartElement(WORKING_TIME);
                         this.WriteElementString(FROM_TIME, timespan.Start);

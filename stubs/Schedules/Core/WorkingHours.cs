@@ -157,8 +157,8 @@ namespace Infragistics.Controls.Schedules
 		public ScheduleDayOfWeek Saturday { get { return this[DayOfWeek.Saturday]; } set { this[DayOfWeek.Saturday] = value; } }
 
 		/// <summary>
-		/// True when some day has working time: a day whose settings give working hours, or a day from Monday to Friday
-		/// that is not set to a day off (such a day falls back to the standard working hours).
+		/// True when some day has working time: a day whose settings give working hours, a day set to a working day without
+		/// hours, or a day from Monday to Friday without settings (both fall back to the standard working hours).
 		/// </summary>
 		public bool HasWorkingDays
 		{
@@ -178,7 +178,7 @@ namespace Infragistics.Controls.Schedules
 					{
 						if (settings.WorkingHours != null
 							? settings.WorkingHours.GetConsolidatedRanges().Count > 0
-							: settings.IsWorkday == true && weekday)
+							: settings.IsWorkday == true)
 							return true;
 					}
 				}

@@ -37,7 +37,7 @@ namespace Infragistics.Controls.Schedules.Primitives
                 else if (value is string)
                 {
                     var s = value as string;
-                    return decimal.Parse(s, NumberStyles.Any, culture);
+                    return decimal.Parse(s, NumberStyles.Any, culture) / _toStringFactor;
                 }
             }
 

@@ -297,6 +297,9 @@ namespace Infragistics.Controls.Schedules.Primitives
 					{
 						_indicatorStyle = value;
 
+						if (null != _expansionIndicator)
+							ColumnContentProviderBase.SetControlStyle(_expansionIndicator, _indicatorStyle);
+
 						this.InvalidateMeasure();
 					}
 				}

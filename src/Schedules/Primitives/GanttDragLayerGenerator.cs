@@ -399,6 +399,8 @@ namespace Infragistics.Controls.Schedules.Primitives
         #region Base class Override
         public override void Dispose()
         {
+            this.Gantt.DragManager.RemoveListener(_itemsListener);
+            this.IsInDrag = false;
             base.Dispose();
         }
         #endregion

@@ -242,6 +242,13 @@ internal class GanttRowTaskGenerator : Infragistics.Controls.Primitives.ElementL
 		view.RemoveListener( _itemsListener );
         view.DragManager.RemoveListener(_itemsListener);
 
+        ScheduleUtilities.ManageListenerHelper<Project>(ref _project, null, _itemsListener, true);
+        ScheduleUtilities.ManageListenerHelper<ProjectView>(ref _view, null, _itemsListener, true);
+
+        foreach (GanttTaskBarGeneratorBase generator in _generators.Values)
+            generator.Dispose();
+        _generators.Clear();
+
 		this.DesiredExtents	= null;
 		this.MinExtents		= null;
 		this.Items			= null;

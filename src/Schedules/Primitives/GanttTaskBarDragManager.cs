@@ -664,7 +664,10 @@ namespace Infragistics.Controls.Schedules.Primitives
 
 			bool captured = _timescaleArea.CaptureMouse();
 			if (!captured)
+			{
+				this.EndDrag(true, false);
 				return false;
+			}
 
 			if (this.DragInfo == dragInfo && !dragInfo.IsForAutomationPeer)
 			{

@@ -137,7 +137,7 @@ namespace Infragistics.Controls.Schedules.Primitives
                 Rect arrangeRect;
                 if (location == null)
                 {
-                    arrangeRect = new Rect(0, adornerExtents.Top + barOffsetY, finalSize.Width, barHeight);
+                    arrangeRect = new Rect(occupiedSpace.X, adornerExtents.Top + barOffsetY, occupiedSpace.Width, barHeight);
                 }
                 else
                 {

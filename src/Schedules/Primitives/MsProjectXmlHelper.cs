@@ -42,8 +42,10 @@ namespace Infragistics.Controls.Schedules.Primitives
 
         public static Project Create(string fileName)
         {
-            FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.None);
-            return Create((Stream)stream);
+            using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                return Create((Stream)stream);
+            }
         }
 
         public static Project Create(Stream stream)
@@ -1463,6 +1465,7 @@ namespace Infragistics.Controls.Schedules.Primitives
                                 uidTable[uid] = task;
                             }
                         }
+                        return true;
                     }
                     return false;
                 });

@@ -95,7 +95,7 @@ namespace Infragistics.Controls.Schedules.Primitives
 			}
 			else
 			{
-				return DependencyProperty.UnsetValue;
+				return this.FallbackValue;
 			}
 		}
 		#endregion //Convert

@@ -126,6 +126,7 @@ namespace XamGantt.Tests
 		[InlineData(1, "2024-01-01", false, "2023-12-21")]
 		[InlineData(4, "2024-01-21", true, "2024-03-01")]
 		[InlineData(4, "2024-03-01", false, "2024-01-21")]
+		[InlineData(1, "0001-01-05", false, "0001-01-01")]
 		public void ThirdsOfMonthsAddAcrossMonths(int count, string date, bool forward, string expected)
 		{
 			var calculator = new TimescaleUnitCalculator(TimescaleUnit.ThirdsOfMonths, count, CultureInfo.InvariantCulture.Calendar, CultureInfo.InvariantCulture.DateTimeFormat);

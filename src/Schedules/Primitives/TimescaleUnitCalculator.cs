@@ -90,7 +90,7 @@ namespace Infragistics.Controls.Schedules.Primitives
 		{
 			int monthUnitCount = unitCount / 3;
 			bool addOffset = _helper.TryAddOffset(date, monthUnitCount, CalendarHelper.DateTimeOffsetType.Months, out date);
-			if (!addOffset) return this.GetMinMaxBasedOnUnitCount();
+			if (!addOffset) return unitCount < 0 ? _helper.Calendar.MinSupportedDateTime : _helper.Calendar.MaxSupportedDateTime;
 
 			var remaining = unitCount % 3;
 			if (remaining != 0)
@@ -100,7 +100,7 @@ namespace Infragistics.Controls.Schedules.Primitives
 				if (third < 0 || third > 2)
 				{
 					if (false == _helper.TryAddOffset(date, remaining < 0 ? -1 : 1, CalendarHelper.DateTimeOffsetType.Months, out date))
-						return this.GetMinMaxBasedOnUnitCount();
+						return unitCount < 0 ? _helper.Calendar.MinSupportedDateTime : _helper.Calendar.MaxSupportedDateTime;
 
 					third = (third + 3) % 3;
 				}
@@ -429,7 +429,12 @@ namespace Infragistics.Controls.Schedules.Primitives
 		internal void Initialize(Calendar calendar, DateTimeFormatInfo formatInfo, DayOfWeek? firstDayOfWeek, CalendarWeekRule? weekRule)
 		{
 			if (_helper == null || _helper.Calendar != calendar || _helper.DateTimeFormat != formatInfo)
+			{
 				_helper = new CalendarHelper(calendar, formatInfo);
+
+				if (_addUnitMethod != null)
+					this.InitializeImpl(_unit, _unitCount);
+			}
 
 			this.FirstDayOfWeek = firstDayOfWeek;
 			this.WeekRule = weekRule;

@@ -168,6 +168,8 @@ namespace Infragistics.Controls.Schedules
 
 
             column.Key = this.Key;
+            column.HeaderText = this.HeaderText;
+            column.Width = this.Width;
 
             
             if (this._settings != null)

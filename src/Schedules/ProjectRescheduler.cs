@@ -1581,7 +1581,7 @@ namespace Infragistics.Controls.Schedules
 							if (_settings.AlwaysHonorTaskConstraintDates)
 							{
 								DateTime? lf = constraint.Item2;
-								esDate = _project.DateCalculator.Add(lf, task.ScheduledDuration, task, true, false);
+								esDate = _project.DateCalculator.Subtract(lf, task.ScheduledDuration, task, true, false);
 							}
 							
 							this.UpdateEarlyStartMax(task, token, ProjectUtilities.Min(manualStart, esDate)!.Value, ConflictResolutionMode.IgnoreAndAllowCrossover);
@@ -1616,7 +1616,7 @@ namespace Infragistics.Controls.Schedules
 							lfDate = null;
 							
 							if (_settings.AlwaysHonorTaskConstraintDates)
-								lfDate = _project.DateCalculator.Subtract(constraint.Item2, task.ScheduledDuration, task, true, false);
+								lfDate = _project.DateCalculator.Add(constraint.Item2, task.ScheduledDuration, task, true, false);
 							
 							this.UpdateLateFinish(task, token, ProjectUtilities.Max(manualFinish, lfDate)!.Value, ConflictResolutionMode.IgnoreAndAllowCrossover);
 							break;

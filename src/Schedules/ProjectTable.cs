@@ -264,6 +264,11 @@ namespace Infragistics.Controls.Schedules
 
 			table.ShowInMenu = ShowInMenu;
 
+			table.DateStringFormat = DateStringFormat;
+
+			if (_defaultColumnSettings != null)
+				table.DefaultColumnSettings = _defaultColumnSettings.Copy();
+
 			foreach (ProjectColumn col in Columns)
 			{
 				table.Columns.Add(col.Copy());

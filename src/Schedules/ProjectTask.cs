@@ -292,7 +292,7 @@ namespace Infragistics.Controls.Schedules
 					stores[StorageProps.Start] = this.CreateDelegateStore<DateTime?>(i => i.Start, (i, v) => i.Start = v, null, true);
 					stores[StorageProps.StartText] = this.CreateDelegateStore<string>(i => i.StartText, (i, v) => i.StartText = v, null, true);
 					stores[StorageProps.TaskName] = this.CreateDelegateStore<string>(i => i.TaskName, (i, v) => i.TaskName = v, null, true);
-					stores[StorageProps.Metadata] = this.CreateDelegateStore<string>(i => i.TaskName, (i, v) => { }, null, true);
+					stores[StorageProps.Metadata] = base.Props[StorageProps.Metadata].CreateStore();
 					stores[StorageProps.Tasks] = this.CreateDelegateStore<IList<ProjectTask>>(i => i.Tasks, null, null, true);
 					stores[StorageProps.Predecessors] = this.CreateDelegateStore<IList<ProjectTaskDependency>>(i => i.Predecessors, null, null, true);
 					stores[StorageProps.Resources] = this.CreateDelegateStore<IList<ProjectTaskResource>>(i => i.Resources, null, null, true);

@@ -838,6 +838,7 @@ namespace Infragistics.Controls.Schedules
 			// we're using the source directly - nothing complicated.
 			if (this.UseSourceCollection)
 			{
+				_indexes = null;
 				if (this.IsRefreshDeferred)
 				{
 					SetFlag(InternalFlags.RefreshPending, true);
@@ -1413,7 +1414,7 @@ namespace Infragistics.Controls.Schedules
 		bool ICollectionView.MoveCurrentToNext()
 		{
 			int newPosition = _currentItemIndex + 1;
-			return newPosition >= -1 && this.MoveCurrentToPosition(newPosition);
+			return newPosition <= this.FlatTasks.Count && this.MoveCurrentToPosition(newPosition);
 		}
 
 		#endregion
@@ -1534,7 +1535,7 @@ namespace Infragistics.Controls.Schedules
 
 		bool IEditableCollectionView.CanRemove
 		{
-			get { return _currentEditItem != null; }
+			get { return _currentEditItem == null; }
 		}
 
 		#endregion

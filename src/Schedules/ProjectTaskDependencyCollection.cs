@@ -653,6 +653,8 @@ namespace Infragistics.Controls.Schedules
 
 				HashSet<ITransaction> transactions = new HashSet<ITransaction>();
 
+				try
+				{
 				foreach (ProjectTaskDependencyCollection collection in collections)
 					transactions.Add(collection._parent.CreateTransaction(true));
 
@@ -683,7 +685,12 @@ namespace Infragistics.Controls.Schedules
 				foreach (ITransaction trans in transactions)
 				{
 					trans.Commit();
-					trans.Dispose();
+				}
+				}
+				finally
+				{
+					foreach (ITransaction trans in transactions)
+						trans.Dispose();
 				}
 
 				transaction.Commit();

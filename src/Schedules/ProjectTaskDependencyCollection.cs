@@ -622,6 +622,10 @@ namespace Infragistics.Controls.Schedules
 			if (CoreUtilities.AreEqual(this, dependencies, null))
 				return;
 
+			this._parent.VerifyCanModify();
+			foreach (ProjectTaskDependency oldItem in this)
+				this.GetOtherCollection(oldItem)._parent.VerifyCanModify();
+
 			using (var transaction = this._parent.CreateTransaction(true))
 			{
 				if (dependencies.Count > 1)

@@ -200,6 +200,8 @@ namespace Infragistics.Controls.Schedules
 					return;
 				}
 
+				_parent.VerifyCanModify();
+
 				this.Items.Clear();
 				using (var trans = _parent.CreateTransaction(true))
 				{

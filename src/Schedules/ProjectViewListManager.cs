@@ -314,12 +314,6 @@ namespace Infragistics.Controls.Schedules
 						}
 						break;
 					case System.Collections.Specialized.NotifyCollectionChangedAction.Move:
-						{
-							int index = args.OldStartingIndex;
-							for (int i = 0; i < args.OldItems.Count; i++)
-								this._dest[index + i] = this._viewList[index + i];
-						}
-						break;
 					case System.Collections.Specialized.NotifyCollectionChangedAction.Reset:
 						this.PopulateDest();
 						break;

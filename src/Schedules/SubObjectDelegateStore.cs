@@ -28,7 +28,7 @@ namespace Infragistics.Controls.Schedules
 			_hasValue = this.HasValueHelper;
 			_raisePropertyChangeNotifications = false;
 
-			var vcn = _subObjectPropStore as Infragistics.ISupportValueChangeNotifications<TItem>;
+			var vcn = _subObjectStore as Infragistics.ISupportValueChangeNotifications<TItem>;
 			if (vcn != null)
 				vcn.AddListener(base.Listeners);
 		}

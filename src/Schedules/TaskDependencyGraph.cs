@@ -11,6 +11,7 @@ namespace Infragistics.Controls.Schedules
 
 		Dictionary<ProjectTask, Vertex> _verticesByTask;
 		HashSet<Vertex> _verticiesNotDependingOnOthersSet;
+		HashSet<Vertex> _currentComponentVertices = new HashSet<Vertex>();
 
 		#endregion //Private Members
 
@@ -99,10 +100,13 @@ namespace Infragistics.Controls.Schedules
 
 			// Avoid infinite recursion
 			vertex.PerformedSecondPass = true;
+			this._currentComponentVertices.Add(vertex);
 
 			foreach (var kvp in vertex.Dependents)
 			{
 				var dependent = kvp.Key;
+				if (dependent.PerformedSecondPass && !this._currentComponentVertices.Contains(dependent))
+					continue;
 				this.AddDependentsRecursive(dependent, dependents, predecessorFirstOrdering);
 
 				var links = kvp.Value;
@@ -290,6 +294,7 @@ namespace Infragistics.Controls.Schedules
 						continue;
 
 					var dependents = new Tuple<HashSet<Vertex>, HashSet<ProjectTaskDependency>>(new HashSet<Vertex>(), new HashSet<ProjectTaskDependency>());
+					this._currentComponentVertices.Clear();
 					this.AddDependentsRecursive(vertex, dependents, predecessorFirstOrdering);
 
 					orderedStronglyConnectedComponents.Push(dependents);

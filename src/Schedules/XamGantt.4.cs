@@ -439,7 +439,8 @@ namespace Infragistics.Controls.Schedules
             }
             catch (ProjectInvalidOperationException exception)
             {
-                PresentationUtilities.ShowMessageBox(this, exception.Message, Project.GetString("GanttErrorDialogTitle"), MessageBoxButton.OK);
+                if (showErrorMessage)
+                    PresentationUtilities.ShowMessageBox(this, exception.Message, Project.GetString("GanttErrorDialogTitle"), MessageBoxButton.OK);
             }
 
             this.OnCommandExecuted(new GanttCommandExecutedEventArgs(command, commandParameter, sourceElement));

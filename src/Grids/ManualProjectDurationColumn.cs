@@ -1,5 +1,5 @@
 // A grid column that shows and edits durations (ManualProjectDuration or ProjectDuration values) in the project's
-// units. Written from its callers in src/ (XamGantt.6.cs, ProjectTableRowsManager.cs), after its siblings
+// units. Written from its callers in src/ (XamGantt.GridEventHandlers.cs, ProjectTableRowsManager.cs), after its siblings
 // ManualDateTimeColumn and PercentColumn.
 using System.Windows;
 using System.Windows.Data;

@@ -1,5 +1,5 @@
 // The timescale that the chart shows: its bands, its scale, and its XML form. Written from its callers in src/
-// (XamGantt.7.cs, ProjectView.cs, ProjectViewSettings.cs, TimescaleAreaBase.cs, GanttGenerators.cs, ...).
+// (XamGantt.EventHandlersAndEvents.cs, ProjectView.cs, ProjectViewSettings.cs, TimescaleAreaBase.cs, GanttGenerators.cs, ...).
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 // The bands of a timescale: each divides time into intervals of a unit (times a count) and labels them with a
-// format. Written from its callers in src/ (XamGantt.7.cs, TimescaleAreaBase.cs, GanttTaskBarDragManager.cs, ...).
+// format. Written from its callers in src/ (XamGantt.EventHandlersAndEvents.cs, TimescaleAreaBase.cs, GanttTaskBarDragManager.cs, ...).
 using System;
 using Infragistics.Controls.Schedules.Primitives;
 

@@ -1,5 +1,5 @@
 // The definitions of the gantt commands: the states each one needs and must not be in, and the key gestures that
-// run it. Written from its callers in src/ (XamGantt.3.cs, XamGantt.4.cs).
+// run it. Written from its callers in src/ (XamGantt.DependencyPropertiesAndPublicMethods.cs, XamGantt.CommandExecution.cs).
 using System.Collections.Generic;
 using System.Windows.Input;
 

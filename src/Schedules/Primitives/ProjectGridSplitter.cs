@@ -1,4 +1,4 @@
-// The splitter between the grid and the chart of a XamGantt. Written from its callers in src/ (XamGantt.cs, XamGantt.9.cs).
+// The splitter between the grid and the chart of a XamGantt. Written from its callers in src/ (XamGantt.cs, XamGantt.TaskExpandableInfoProvider.cs).
 using System.Windows;
 using System.Windows.Controls;
 

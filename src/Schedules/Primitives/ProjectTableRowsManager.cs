@@ -1,5 +1,5 @@
 // The rows manager of the project table grid: makes the grid column that edits each kind of task field.
-// Written from its callers in src/ (ProjectTableGrid.cs, XamGantt.6.cs).
+// Written from its callers in src/ (ProjectTableGrid.cs, XamGantt.GridEventHandlers.cs).
 using System;
 using Infragistics.Controls.Grids;
 using Infragistics.Controls.Grids.Primitives;

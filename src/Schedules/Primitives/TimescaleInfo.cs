@@ -1,5 +1,5 @@
 // The calendar settings that timescale intervals are computed and labelled with, and the description of one
-// interval as an interval presenter shows it. Written from its callers in src/ (XamGantt.2.cs, TimescaleAreaBase.cs,
+// interval as an interval presenter shows it. Written from its callers in src/ (XamGantt.InvalidationAndProperties.cs, TimescaleAreaBase.cs,
 // TimescaleIntervalPanel.cs, GanttTaskBarDragManager.cs, TimescaleIntervalPresenterAutomationPeer.cs).
 using System;
 using System.Collections.Generic;

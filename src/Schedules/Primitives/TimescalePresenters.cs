@@ -1,6 +1,6 @@
 // The header of a timescale area: one band presenter per visible band, each laying out the presenters of its
 // intervals through a TimescaleIntervalPanel. Written from its callers in src/ (TimescaleAreaBase.cs,
-// TimescaleIntervalPanel.cs, XamGantt.8.cs and the automation peers).
+// TimescaleIntervalPanel.cs, XamGantt.NestedClasses.cs and the automation peers).
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;

@@ -45,9 +45,7 @@ namespace Infragistics.Controls.Grids
 		{
 			get
 			{
-                string value = this.StringFormat; 
-				
-                return value;
+                return this.StringFormat;
 			}
 		}
 		#endregion // Overrides of FormatStringResolved

@@ -99,9 +99,7 @@ namespace Infragistics
 				yExpression);
 
 			// create delegate for the expression
-			Func<TOwner, TOwner, int> comparer = compareExpr.Compile();
-
-			return comparer;
+			return compareExpr.Compile();
 		}
 	}
 }

@@ -70,8 +70,7 @@ namespace Infragistics.Controls.Schedules
         protected override object GetResource(GanttContextMenuArea id)
         {
             this.VerifyResources();
-            object resource = base.GetResource(id);
-            return resource;
+            return base.GetResource(id);
         }
 
         /// <summary>

@@ -437,7 +437,7 @@ namespace Infragistics.Controls.Schedules
         /// </summary>
         public static readonly System.Windows.DependencyProperty IsReadOnlyProperty = Infragistics.DependencyPropertyUtilities.Register("IsReadOnly",
             typeof(bool), typeof(Project),
-            Infragistics.DependencyPropertyUtilities.CreateMetadata((bool)false, OnIsReadOnlyChanged));
+            Infragistics.DependencyPropertyUtilities.CreateMetadata(false, OnIsReadOnlyChanged));
         /// <summary>
         /// Caches the flag and notifies; the project itself does not react to this property in
         /// OnSubObjectPropertyChanged.

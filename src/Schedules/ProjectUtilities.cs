@@ -337,7 +337,7 @@ namespace Infragistics.Controls.Schedules
 
         internal static DateTime DateFromTicks(long ticks)
         {
-            return new DateTime(Math.Max(Math.Min(ticks, MaxDateTimeTicks), (long)0L));
+            return new DateTime(Math.Max(Math.Min(ticks, MaxDateTimeTicks), 0L));
         }
 
         #region DebugColumnKeys method

@@ -615,8 +615,7 @@ namespace Infragistics.Controls.Schedules
 			if (project.AllTaskColumns.TryGetItem(column.Key, out columnDefinition))
 			{
 				string key = Infragistics.Controls.Schedules.Primitives.ProjectTableGrid.GetGridColumnKey(columnDefinition);
-				var gridColumn = grid.RowsManager.ColumnLayout.Columns[key] as Infragistics.Controls.Grids.Column;
-				return gridColumn;
+				return grid.RowsManager.ColumnLayout.Columns[key] as Infragistics.Controls.Grids.Column;
 			}
 
 			return null;

@@ -302,8 +302,7 @@ namespace Infragistics.Controls.Schedules.Primitives
 			DateTime? date = value.Value;
 			TimeSpan small = this.SmallChange;
 			var newDateTime = up ? date.Value.Add(small) : date.Value.Subtract(small);
-			var v = new ManualDateTime(newDateTime);
-			return v;
+			return new ManualDateTime(newDateTime);
 		}
 		#endregion // SpinValue
 

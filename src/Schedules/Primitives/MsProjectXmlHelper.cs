@@ -44,7 +44,7 @@ namespace Infragistics.Controls.Schedules.Primitives
         {
             using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.None))
             {
-                return Create((Stream)stream);
+                return Create(stream);
             }
         }
 

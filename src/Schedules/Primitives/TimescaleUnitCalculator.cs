@@ -241,8 +241,7 @@ namespace Infragistics.Controls.Schedules.Primitives
 		{
 			int month = calendar.GetMonth(date);
 
-			int result = Math.Min((month - 1) / 3, 3);
-			return result;
+			return Math.Min((month - 1) / 3, 3);
 		}
 		#endregion // GetQuarter
 

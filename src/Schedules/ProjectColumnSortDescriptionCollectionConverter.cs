@@ -66,10 +66,10 @@ namespace Infragistics.Controls.Schedules
 	
 			if (typeof(string) == targetType)
 			{
-				var cvp = value as ProjectColumnSortDescriptionCollection;
-				if (cvp != null)
+				var sortDescriptions = value as ProjectColumnSortDescriptionCollection;
+				if (sortDescriptions != null)
 				{
-					return this.ToString(cvp);
+					return this.ToString(sortDescriptions);
 				}
 			}
 			else if (typeof(ProjectColumnSortDescriptionCollection) == targetType)

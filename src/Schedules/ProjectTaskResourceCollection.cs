@@ -178,10 +178,10 @@ namespace Infragistics.Controls.Schedules
 				if (rs == null)
 					return;
 
-				int count0 = this.Count;
+				int oldCount = this.Count;
 				int count = rs.Count;
 
-				if (count == 0 && count0 == 0)
+				if (count == 0 && oldCount == 0)
 					return;
 
 				if (count == 0)
@@ -192,7 +192,7 @@ namespace Infragistics.Controls.Schedules
 
 				if (count == 1)
 				{
-					if (count0 == 1)
+					if (oldCount == 1)
 						this[0] = rs[0];
 					else
 						this.Add(rs[0]);
@@ -237,11 +237,11 @@ namespace Infragistics.Controls.Schedules
 
 			if (rs.Count > 1)
 			{
-				var rux = ProjectUtilities.GetUniqueItems(rs, IdOnlyComparer.Instance);
-				if (rux != rs)
+				var uniqueResources = ProjectUtilities.GetUniqueItems(rs, IdOnlyComparer.Instance);
+				if (uniqueResources != rs)
 				{
 					if (_parent.IsInitializingData)
-						rs = rux;
+						rs = uniqueResources;
 					else
 						throw new InvalidOperationException(Project.GetString("LE_InvalidDuplicateTaskResource"));
 				}
@@ -324,9 +324,9 @@ namespace Infragistics.Controls.Schedules
 
 			CoreUtilities.ValidateNotNull(item);
 
-			foreach (ProjectTaskResource r0 in this)
+			foreach (ProjectTaskResource existing in this)
 			{
-				if (r0 != resourceToSkip && item.ResourceId == r0.ResourceId)
+				if (existing != resourceToSkip && item.ResourceId == existing.ResourceId)
 				{
 					if (!_parent.IsInitializingData)
 						throw new InvalidOperationException(Project.GetString("LE_InvalidDuplicateTaskResource"));

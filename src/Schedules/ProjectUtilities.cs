@@ -695,9 +695,9 @@ namespace Infragistics.Controls.Schedules
 
         internal static TValue GetStoragePropValue<TValue>(object item, int prop)
         {
-            var prop1 = GetPropsInfo(item).Props[prop];
-            var item2 = prop1 as IFieldValueAccessor<TValue>;
-            return (null != item2) ? item2.GetValue(item) : (TValue)((IFieldValueAccessor)prop1).GetValue(item);
+            var propInfo = GetPropsInfo(item).Props[prop];
+            var typedAccessor = propInfo as IFieldValueAccessor<TValue>;
+            return (null != typedAccessor) ? typedAccessor.GetValue(item) : (TValue)((IFieldValueAccessor)propInfo).GetValue(item);
         }
 
         internal static ProjectColumnDefinition GetTaskColumn(Project project, string columnKey)

@@ -34,10 +34,10 @@ namespace Infragistics.Controls.Schedules
             if (project == null)
                 return false;
 
-            var gie = new GanttCommandExecutingEventArgs(command, commandParameter, sourceElement);
-            this.OnCommandExecuting(gie);
+            var executingArgs = new GanttCommandExecutingEventArgs(command, commandParameter, sourceElement);
+            this.OnCommandExecuting(executingArgs);
 
-            if (gie.Cancel)
+            if (executingArgs.Cancel)
             {
                 return true;
             }

@@ -82,12 +82,12 @@ namespace Infragistics.Controls.Schedules
 							else
 							{
 								// otherwise update it
-								GanttRow zr = existingRows.Current;
-								zr.IsAlternate = row.IsAlternateRow;
-								zr.IsActive = task == activeTask;
-								zr.Position = new ItemPosition(top, height);
-								zr.IsSelected = row is Row && ((Row)row).IsSelected;
-								zr.GridRow = row;
+								GanttRow existingRow = existingRows.Current;
+								existingRow.IsAlternate = row.IsAlternateRow;
+								existingRow.IsActive = task == activeTask;
+								existingRow.Position = new ItemPosition(top, height);
+								existingRow.IsSelected = row is Row && ((Row)row).IsSelected;
+								existingRow.GridRow = row;
 							}
 						}
 					}

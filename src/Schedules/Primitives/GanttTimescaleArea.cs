@@ -265,8 +265,8 @@ namespace Infragistics.Controls.Schedules.Primitives
 
 		private static void OnGanttChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var tdu = d as GanttTimescaleArea;
-            tdu.NotifyListenersHelper(e);
+            var timescaleArea = d as GanttTimescaleArea;
+            timescaleArea.NotifyListenersHelper(e);
         }
 
 		/// <summary>
@@ -359,8 +359,8 @@ namespace Infragistics.Controls.Schedules.Primitives
 
 		private static void OnTaskBarHeightChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			var tdu = d as GanttTimescaleArea;
-			tdu.NotifyListenersHelper(e);
+			var timescaleArea = d as GanttTimescaleArea;
+			timescaleArea.NotifyListenersHelper(e);
 		}
 
 		/// <summary>
@@ -388,9 +388,9 @@ namespace Infragistics.Controls.Schedules.Primitives
 
 		private static void OnTaskDependencyLineTypeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			var tdu = d as GanttTimescaleArea;
-			tdu._taskDependencyLineType = (ProjectTaskDependencyLineType)e.NewValue;
-			tdu.NotifyListenersHelper(e);
+			var timescaleArea = d as GanttTimescaleArea;
+			timescaleArea._taskDependencyLineType = (ProjectTaskDependencyLineType)e.NewValue;
+			timescaleArea.NotifyListenersHelper(e);
 		}
 
 		/// <summary>

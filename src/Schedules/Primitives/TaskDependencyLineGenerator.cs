@@ -92,17 +92,17 @@ internal class TaskDependencyLineGenerator : Infragistics.Controls.Primitives.El
         Size resultSize;
         resultSize = new Size();
 
-            GanttTimescaleArea gax = (GanttTimescaleArea)this.ViewModel;
+            GanttTimescaleArea timescaleArea = (GanttTimescaleArea)this.ViewModel;
 
         // create a mapping of all the connectors we need
         Dictionary<Infragistics.Controls.Schedules.ProjectTaskDependency, TaskLinkGenerator> previousDependendencies = _dependencies;
         Dictionary<Infragistics.Controls.Schedules.ProjectTaskDependency, TaskLinkGenerator> newDependencies = new Dictionary<Infragistics.Controls.Schedules.ProjectTaskDependency, TaskLinkGenerator>();
 
-        _lineType = null != gax ? gax.TaskDependencyLineType : ProjectTaskDependencyLineType.None;
+        _lineType = null != timescaleArea ? timescaleArea.TaskDependencyLineType : ProjectTaskDependencyLineType.None;
 
         if (_lineType != ProjectTaskDependencyLineType.None)
         {
-            foreach (var row in gax.VisibleRowsManager.VisibleRows)
+            foreach (var row in timescaleArea.VisibleRowsManager.VisibleRows)
             {
                 var task = row.Task;
 

@@ -294,10 +294,10 @@ namespace Infragistics.Controls.Schedules.Primitives
 				else
 					linkFinishVisibility = Visibility.Collapsed;
 
-                ProjectTask alphaTask = task as ProjectTask;
+                ProjectTask projectTask = task as ProjectTask;
                 GanttTaskBarDragManager.DragOperationInfoBase dragInfo = timescaleArea.DragManager.DragInfo;
                 bool isSourceTask = dragInfo != null && dragInfo.SourceTask == task;
-                if (alphaTask == null || (isMouseOverTask == false && isSourceTask == false) || timescaleArea.TaskDependencyLineType == ProjectTaskDependencyLineType.None)
+                if (projectTask == null || (isMouseOverTask == false && isSourceTask == false) || timescaleArea.TaskDependencyLineType == ProjectTaskDependencyLineType.None)
                 {
                     linkFinishVisibility = linkStartVisibility = Visibility.Hidden;
                 }

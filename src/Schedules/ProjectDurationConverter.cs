@@ -71,9 +71,9 @@ namespace Infragistics.Controls.Schedules
             return ProjectDuration.FromFormatUnits(newWorkingDays, 
                                                     ProjectDurationFormat.Days, 
                                                     false,
-                                                    480,
-                                                    2400,
-                                                    20);
+                                                    ProjectDuration.DefaultMinutesPerDay,
+                                                    ProjectDuration.DefaultMinutesPerWeek,
+                                                    ProjectDuration.DefaultDaysPerMonth);
         }
 
         /// <summary>
@@ -111,11 +111,7 @@ namespace Infragistics.Controls.Schedules
 
             if (destinationType == typeof(string))
             {
-                const int minutesPerDay = 480;
-                const int minutesPerWeek = 2400;
-                const int daysPerMonth = 20;
-
-                return ToString(durationValue, null, culture, minutesPerDay, minutesPerWeek, daysPerMonth, ProjectDurationFormat.Days);
+                return ToString(durationValue, null, culture, ProjectDuration.DefaultMinutesPerDay, ProjectDuration.DefaultMinutesPerWeek, ProjectDuration.DefaultDaysPerMonth, ProjectDurationFormat.Days);
             }
 
             return base.ConvertTo(context, culture, value, destinationType);
@@ -215,7 +211,7 @@ namespace Infragistics.Controls.Schedules
             return Project.GetString(resourceKey);
         }
 
-        internal static string ToString(ProjectDuration duration, string format, IFormatProvider formatProvider, int minutesPerDay = 480, int minutesPerWeek = 2400, int daysPerMonth = 20, ProjectDurationFormat numericOnlyUnit = ProjectDurationFormat.Days)
+        internal static string ToString(ProjectDuration duration, string format, IFormatProvider formatProvider, int minutesPerDay = ProjectDuration.DefaultMinutesPerDay, int minutesPerWeek = ProjectDuration.DefaultMinutesPerWeek, int daysPerMonth = ProjectDuration.DefaultDaysPerMonth, ProjectDurationFormat numericOnlyUnit = ProjectDurationFormat.Days)
         {
             bool useAbbreviations = string.IsNullOrEmpty(format) == false && char.IsLower(format, 0);
             ProjectDurationFormat unitFormat = duration.Format == ProjectDurationFormat.Null ? numericOnlyUnit : duration.Format;
@@ -232,7 +228,7 @@ namespace Infragistics.Controls.Schedules
         }
 
         internal static bool TryParse(string strValue, CultureInfo culture, out ProjectDuration duration, 
-            int minutesPerDay = 480, int minutesPerWeek = 2400, int daysPerMonth = 20, 
+            int minutesPerDay = ProjectDuration.DefaultMinutesPerDay, int minutesPerWeek = ProjectDuration.DefaultMinutesPerWeek, int daysPerMonth = ProjectDuration.DefaultDaysPerMonth, 
             ProjectDurationFormat numericOnlyUnit = ProjectDurationFormat.Days, 
             bool storeNumericOnlyUnitAsNullFormat = false)
         {

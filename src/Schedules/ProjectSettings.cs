@@ -186,7 +186,7 @@ namespace Infragistics.Controls.Schedules
         #region DaysPerMonth
         public static readonly DependencyProperty DaysPerMonthProperty = Infragistics.DependencyPropertyUtilities.Register("DaysPerMonth",
             typeof(int), typeof(ProjectSettings),
-            Infragistics.DependencyPropertyUtilities.CreateMetadata(20, new PropertyChangedCallback(OnDaysPerMonthChanged)));
+            Infragistics.DependencyPropertyUtilities.CreateMetadata(ProjectDuration.DefaultDaysPerMonth, new PropertyChangedCallback(OnDaysPerMonthChanged)));
 
         private static void OnDaysPerMonthChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -384,7 +384,7 @@ namespace Infragistics.Controls.Schedules
         #region MinutesPerDay
         public static readonly DependencyProperty MinutesPerDayProperty = Infragistics.DependencyPropertyUtilities.Register("MinutesPerDay",
             typeof(int), typeof(ProjectSettings),
-            Infragistics.DependencyPropertyUtilities.CreateMetadata(480, new PropertyChangedCallback(OnMinutesPerDayChanged)));
+            Infragistics.DependencyPropertyUtilities.CreateMetadata(ProjectDuration.DefaultMinutesPerDay, new PropertyChangedCallback(OnMinutesPerDayChanged)));
 
         private static void OnMinutesPerDayChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -410,7 +410,7 @@ namespace Infragistics.Controls.Schedules
         #region MinutesPerWeek
         public static readonly DependencyProperty MinutesPerWeekProperty = Infragistics.DependencyPropertyUtilities.Register("MinutesPerWeek",
             typeof(int), typeof(ProjectSettings),
-            Infragistics.DependencyPropertyUtilities.CreateMetadata(2400, new PropertyChangedCallback(OnMinutesPerWeekChanged)));
+            Infragistics.DependencyPropertyUtilities.CreateMetadata(ProjectDuration.DefaultMinutesPerWeek, new PropertyChangedCallback(OnMinutesPerWeekChanged)));
 
         private static void OnMinutesPerWeekChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {

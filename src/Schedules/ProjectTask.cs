@@ -193,9 +193,9 @@ namespace Infragistics.Controls.Schedules
 								value != null ? value.ToString() : null, 
 								culture, 
 								out result, 
-								480, 
-								2400, 
-								20, 
+								ProjectDuration.DefaultMinutesPerDay, 
+								ProjectDuration.DefaultMinutesPerWeek, 
+								ProjectDuration.DefaultDaysPerMonth, 
 								ProjectDurationFormat.Days, 
 								false);
 

@@ -205,7 +205,7 @@ namespace Infragistics.Controls.Schedules
     
 		#region Parse
 
-		internal static ProjectTaskDependency Parse(string strDependency, ProjectTask parent, bool isPredecessor, CultureInfo culture, int minutesPerDay = 480, int minutesPerWeek = 2400, int daysPerMonth = 20, ProjectDurationFormat numericOnlyUnit = ProjectDurationFormat.Days, Func<string, ProjectTask> idToTaskRetriever = null)
+		internal static ProjectTaskDependency Parse(string strDependency, ProjectTask parent, bool isPredecessor, CultureInfo culture, int minutesPerDay = ProjectDuration.DefaultMinutesPerDay, int minutesPerWeek = ProjectDuration.DefaultMinutesPerWeek, int daysPerMonth = ProjectDuration.DefaultDaysPerMonth, ProjectDurationFormat numericOnlyUnit = ProjectDurationFormat.Days, Func<string, ProjectTask> idToTaskRetriever = null)
 		{
 			string strId, strLinkType;
 			string strLag = null;
@@ -301,7 +301,7 @@ namespace Infragistics.Controls.Schedules
     
 		#region ToString
 
-		internal void ToString(bool isPredecessor, StringBuilder sb, IFormatProvider formatProvider, int minutesPerDay = 480, int minutesPerWeek = 2400, int daysPerMonth = 20, ProjectDurationFormat numericOnlyUnit = ProjectDurationFormat.Days, Func<ProjectTask, string> idProvider = null)
+		internal void ToString(bool isPredecessor, StringBuilder sb, IFormatProvider formatProvider, int minutesPerDay = ProjectDuration.DefaultMinutesPerDay, int minutesPerWeek = ProjectDuration.DefaultMinutesPerWeek, int daysPerMonth = ProjectDuration.DefaultDaysPerMonth, ProjectDurationFormat numericOnlyUnit = ProjectDurationFormat.Days, Func<ProjectTask, string> idProvider = null)
 		{
 			bool predecessor = isPredecessor;
 			ProjectTask pred = predecessor ? this.From : this.To;

@@ -181,7 +181,7 @@ namespace Infragistics.Controls.Schedules
 				if (settings != null)
 					return this.ToString(CultureInfo.CurrentCulture, settings.MinutesPerDay, settings.MinutesPerWeek, settings.DaysPerMonth, settings.DurationFormat);
 				else
-					return this.ToString(CultureInfo.CurrentCulture, 480, 2400, 20, ProjectDurationFormat.Days);
+					return this.ToString(CultureInfo.CurrentCulture, ProjectDuration.DefaultMinutesPerDay, ProjectDuration.DefaultMinutesPerWeek, ProjectDuration.DefaultDaysPerMonth, ProjectDurationFormat.Days);
 			}
 			set
 			{
@@ -401,7 +401,7 @@ namespace Infragistics.Controls.Schedules
 		#endregion //CheckForCircularitiesHelper
 
 		#region FromString
-		internal IList<ProjectTaskDependency> FromString(string strValue, IFormatProvider formatProvider, int minutesPerDay = 480, int minutesPerWeek = 2400, int daysPerMonth = 20, ProjectDurationFormat numericOnlyUnit = ProjectDurationFormat.Days)
+		internal IList<ProjectTaskDependency> FromString(string strValue, IFormatProvider formatProvider, int minutesPerDay = ProjectDuration.DefaultMinutesPerDay, int minutesPerWeek = ProjectDuration.DefaultMinutesPerWeek, int daysPerMonth = ProjectDuration.DefaultDaysPerMonth, ProjectDurationFormat numericOnlyUnit = ProjectDurationFormat.Days)
 		{
 			if (string.IsNullOrWhiteSpace(strValue))
 				return new ProjectTaskDependency[] { };
@@ -492,7 +492,7 @@ namespace Infragistics.Controls.Schedules
 		#endregion //RemoveInvalidLinks
 
 		#region ToString
-		internal string ToString(IFormatProvider formatProvider, int minutesPerDay = 480, int minutesPerWeek = 2400, int daysPerMonth = 20, ProjectDurationFormat numericOnlyUnit = ProjectDurationFormat.Days)
+		internal string ToString(IFormatProvider formatProvider, int minutesPerDay = ProjectDuration.DefaultMinutesPerDay, int minutesPerWeek = ProjectDuration.DefaultMinutesPerWeek, int daysPerMonth = ProjectDuration.DefaultDaysPerMonth, ProjectDurationFormat numericOnlyUnit = ProjectDurationFormat.Days)
 		{
 			int count = this.Count;
 			if (count == 0)

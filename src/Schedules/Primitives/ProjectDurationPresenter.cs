@@ -208,7 +208,7 @@ namespace Infragistics.Controls.Schedules.Primitives
             if (projectSettings == null)
             {
                 formattedText = ProjectDurationConverter.ToString(duration, format, CultureInfo.CurrentCulture, 
-                                                                  480, 480 * 5, 20 
+                                                                  ProjectDuration.DefaultMinutesPerDay, ProjectDuration.DefaultMinutesPerWeek, ProjectDuration.DefaultDaysPerMonth 
                                                                   ,ProjectDurationFormat.Days);
             }
             else

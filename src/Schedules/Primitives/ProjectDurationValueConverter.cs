@@ -7,9 +7,9 @@ namespace Infragistics.Controls.Schedules.Primitives
 {
     internal class ProjectDurationValueConverter : IValueConverter, IEquatable<ProjectDurationValueConverter>
     {
-        private int _daysPerMonth = 20;
-        private int _minutesPerWeek = 2400;
-        private int _minutesPerDay = 480;
+        private int _daysPerMonth = ProjectDuration.DefaultDaysPerMonth;
+        private int _minutesPerWeek = ProjectDuration.DefaultMinutesPerWeek;
+        private int _minutesPerDay = ProjectDuration.DefaultMinutesPerDay;
         private ProjectDurationFormat _numericOnlyFormat = ProjectDurationFormat.Days;
         private bool _storeNumericOnlyAsNullFormat;
         private string _format;
@@ -20,7 +20,7 @@ namespace Infragistics.Controls.Schedules.Primitives
         }
         
         internal ProjectDurationValueConverter(ProjectDurationFormat numericOnlyFormat, bool storeNumericOnlyAsNullFormat = false, string format = "0.##")
-            : this(20, 480, 2400, numericOnlyFormat, storeNumericOnlyAsNullFormat, format)
+            : this(ProjectDuration.DefaultDaysPerMonth, ProjectDuration.DefaultMinutesPerDay, ProjectDuration.DefaultMinutesPerWeek, numericOnlyFormat, storeNumericOnlyAsNullFormat, format)
         {
         }
         

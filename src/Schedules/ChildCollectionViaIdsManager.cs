@@ -64,8 +64,8 @@ namespace Infragistics.Controls.Schedules
 
 		private static bool IsViewListDirty<T>(IList<T> list) where T : class
 		{
-			var ll = list as Infragistics.Collections.ViewList<T>;
-			return ll != null && ll.IsDirty;
+			var viewList = list as Infragistics.Collections.ViewList<T>;
+			return viewList != null && viewList.IsDirty;
 		}
 
 		private void HookUnhookHelper(object nccObj, bool hook)

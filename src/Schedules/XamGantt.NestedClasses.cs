@@ -203,9 +203,9 @@ namespace Infragistics.Controls.Schedules
 					// Show Row Selector Header context menu.
 					if (source is RowSelectorHeaderCellControl)
 					{
-						RowSelectorHeaderCellControl rshc = source as RowSelectorHeaderCellControl;
-						return this.ShowContextMenu(GanttContextMenuArea.RowSelectorHeader, checkOnly, PlacementMode.MousePoint, rshc,
-							new Rect(getPositionCallback(rshc), new Size()));
+						RowSelectorHeaderCellControl headerCell = source as RowSelectorHeaderCellControl;
+						return this.ShowContextMenu(GanttContextMenuArea.RowSelectorHeader, checkOnly, PlacementMode.MousePoint, headerCell,
+							new Rect(getPositionCallback(headerCell), new Size()));
 					}
 
 					if (source is HeaderCellControl)

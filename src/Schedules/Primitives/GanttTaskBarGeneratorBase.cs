@@ -352,14 +352,14 @@ namespace Infragistics.Controls.Schedules.Primitives
         {
             if ( default(T) != element )
             {
-                T tmp = element;
+                T oldElement = element;
                 element = default(T);
 
-                ISupportPropertyChangeNotifications supportsPropertyChange = tmp as ISupportPropertyChangeNotifications;
+                ISupportPropertyChangeNotifications supportsPropertyChange = oldElement as ISupportPropertyChangeNotifications;
                 if (null != supportsPropertyChange)
                     supportsPropertyChange.RemoveListener(this);
 
-                _generator.ToView().Children.Remove(tmp);
+                _generator.ToView().Children.Remove(oldElement);
             }
         }
         #endregion //RemoveElement	

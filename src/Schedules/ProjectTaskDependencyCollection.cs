@@ -659,37 +659,37 @@ namespace Infragistics.Controls.Schedules
 
 				try
 				{
-				foreach (ProjectTaskDependencyCollection collection in collections)
-					transactions.Add(collection._parent.CreateTransaction(true));
+					foreach (ProjectTaskDependencyCollection collection in collections)
+						transactions.Add(collection._parent.CreateTransaction(true));
 
-				foreach (ProjectTaskDependency oldItem in oldDependencySet)
-					this.GetOtherCollection(oldItem).Items.Remove(oldItem);
+					foreach (ProjectTaskDependency oldItem in oldDependencySet)
+						this.GetOtherCollection(oldItem).Items.Remove(oldItem);
 
-				foreach (ProjectTaskDependency oldItem in oldDependencySet)
-					this.Items.Remove(oldItem);
+					foreach (ProjectTaskDependency oldItem in oldDependencySet)
+						this.Items.Remove(oldItem);
 
-				foreach (ProjectTaskDependency newItem in dependencies)
-				{
-					this.VerifyCanAddItem(newItem);
+					foreach (ProjectTaskDependency newItem in dependencies)
+					{
+						this.VerifyCanAddItem(newItem);
 
-					this.Items.Add(newItem);
-					this.GetOtherCollection(newItem).Items.Add(newItem);
+						this.Items.Add(newItem);
+						this.GetOtherCollection(newItem).Items.Add(newItem);
 				
-					if (shouldTryToRespectLinks)
-						this.TryAddItemToRespectLinksQueue(newItem);
-				}
+						if (shouldTryToRespectLinks)
+							this.TryAddItemToRespectLinksQueue(newItem);
+					}
 				
-				NotifyCollectionChangedEventArgs args = ProjectUtilities.ResetArgs;
+					NotifyCollectionChangedEventArgs args = ProjectUtilities.ResetArgs;
 
-				foreach (ProjectTaskDependencyCollection collection in collections)
-					collection.OnCollectionChanged(args);
+					foreach (ProjectTaskDependencyCollection collection in collections)
+						collection.OnCollectionChanged(args);
 
-				this.CheckForCircularities(dependencies, false);
+					this.CheckForCircularities(dependencies, false);
 
-				foreach (ITransaction trans in transactions)
-				{
-					trans.Commit();
-				}
+					foreach (ITransaction trans in transactions)
+					{
+						trans.Commit();
+					}
 				}
 				finally
 				{

@@ -869,6 +869,7 @@ namespace Infragistics.Controls.Schedules
             {
                 this.ClearTasks(_root);
                 _childTaskIds.Clear(); // read each task's current child ids
+                _hasBlockingError = false; // and judge the data read now
                 if (!_isRootFromDataSource && null != _root)
                 {
                     _root.RemoveListener(this);

@@ -2,7 +2,7 @@
  * Computes the extra tooltip data for summary tasks. It produces flags for whether the start,
  * finish and duration differ between scheduled and calculated values, plus early or late texts for
  * start and finish. Results are computed lazily in MeasureOverride and cached behind a dirty flag,
- * which is raised when the target task reports a change to one of six date or duration properties.
+ * which is raised when the target task reports a change to one of eight date or duration properties.
  * InitializeDifferenceText turns one date pair into text, using the project's date calculator when
  * the task belongs to a project and a plain elapsed-day span otherwise.
  */
@@ -232,7 +232,9 @@ namespace Infragistics.Controls.Schedules.Primitives
 					case "CalculatedFinish":
 					case "ManualDuration":
 					case "ScheduledDuration":
-						// Each of these six names feeds an input of VerifyDifferenceInfo, so the
+					case "ActualDuration":
+					case "RemainingDuration":
+						// Each of these eight names feeds an input of VerifyDifferenceInfo, so the
 						// cache is marked dirty and measure is invalidated to run it again; other
 						// names leave the cache as it is.
 						this._recalculateDifferences = true;

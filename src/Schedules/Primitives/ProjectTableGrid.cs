@@ -1106,10 +1106,12 @@ namespace Infragistics.Controls.Schedules.Primitives
 		#endregion //OnBeforeRenderRow	
 
 		#region OnAfterRenderRow
-		internal void OnAfterRenderRow(RowBase row, Size desiredSize)
+		internal Size OnAfterRenderRow(RowBase row, Size desiredSize)
 		{
 			if (null != _afterRenderRowCallback)
 				desiredSize = _afterRenderRowCallback(row, desiredSize);
+
+			return desiredSize;
 		}
 		#endregion //OnAfterRenderRow	
 

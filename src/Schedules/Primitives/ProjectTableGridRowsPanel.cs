@@ -59,7 +59,7 @@ namespace Infragistics.Controls.Schedules.Primitives
             System.Windows.Size returnValue = base.RenderRow(row, availableWidth);
 
             if (null != grid)
-                grid.OnAfterRenderRow(row, returnValue);
+                returnValue = grid.OnAfterRenderRow(row, returnValue);
 
             return returnValue;
         }
